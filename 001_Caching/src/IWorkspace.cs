@@ -1,0 +1,48 @@
+using System;
+using System.ComponentModel;
+using System.Windows.Input;
+using Renmelor.Pixort.Core;
+using Renmelor.Pixort.DomainModel;
+
+namespace Caching {
+  /// <summary>
+  /// Implementers must raise PropertyChanged when Project or FocusedPhoto change, since WPF
+  /// bindings read these members.
+  /// </summary>
+  public interface IWorkspace : INotifyPropertyChanged {
+    string Version {
+      get;
+    }
+    Project Project {
+      get;
+      set;
+    }
+    Photo FocusedPhoto {
+      get;
+      set;
+    }
+    IFileSystemService FileSystemService {
+      get;
+    }
+    /// <summary>
+    /// The property is named DialogService but typed IFolderScanner; callers get a folder scanner.
+    /// </summary>
+    IFolderScanner DialogService {
+      get;
+    }
+    ICommand RotateCcwCommand {
+      get;
+    }
+    ICommand RotateCwCommand {
+      get;
+    }
+    ICommand OpenExternalCommand {
+      get;
+    }
+    ApplicationSettings ApplicationSettings { get; }
+
+    void SetStatus(string message, bool connectionStateChanged);
+    void Reload();
+    void Close();
+  }
+}

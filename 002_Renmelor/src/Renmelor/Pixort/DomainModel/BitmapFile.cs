@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization;
+
+namespace Renmelor.Pixort.DomainModel
+{
+    using App.Codes;
+
+    [DataContract]
+    public class BitmapFile : PhotoFile
+    {
+        public BitmapFile(string path)
+            : base(path)
+        {
+        }
+
+        public FormatDescriptor Format
+        {
+            get
+            {
+                // Path.GetExtension keeps the leading dot, so it is trimmed off before matching;
+                // "a.JPG" gives "JPG".
+                var extension = System.IO.Path.GetExtension(Path).TrimStart('.');
+                // Throws InvalidOperationException when no format lists the extension, and also
+                // when the path has none.
+                return Formats.First(m => m.Extensions.Contains(extension.ToLower()));
+            }
+        }
+
+        public static IEnumerable<FormatDescriptor> Formats
+        {
+            get
+            {
+                // Built fresh on every call; order decides which format wins if two share an
+                // extension.
+                var manufacturers = new[]
+                        {
+                            ImageFormats.Jpeg,
+                            ImageFormats.Raw,
+                            ImageFormats.Tiff,
+                            ImageFormats.Png
+                        };
+                return manufacturers;
+            }
+        }
+    }
+}

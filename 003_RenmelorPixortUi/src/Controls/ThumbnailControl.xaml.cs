@@ -1,0 +1,49 @@
+using System.Diagnostics.CodeAnalysis;
+using System.IO;
+using System.Reflection;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media.Animation;
+using System.Windows.Media.Imaging;
+using Common;
+
+namespace Renmelor.Pixort.Ui.Controls
+{
+    public partial class ThumbnailControl : UserControl
+    {
+        static ThumbnailControl()
+        {
+            // Loads the shared placeholder image once for all thumbnails, from the
+            // Images/Temporary.bmp resource of the calling assembly.
+            ThumbnailItemModel.DummyImage = BitmapFrame.Create(new System.Uri(@"pack://application:,,,/" + System.Reflection.Assembly.GetCallingAssembly().GetName().Name + ";component/Images/Temporary.bmp", System.UriKind.Absolute));
+        }
+
+        public ThumbnailControl()
+        {
+            InitializeComponent();
+            MouseEnter += (s, e) =>
+                {
+                    (DataContext as ThumbnailItemModel).HighlightThumbnail();
+                    // Handling MouseEnter stops it from also reaching the enclosing collection
+                    // control.
+                    e.Handled = true;
+                };
+            MouseLeave += (s, e) =>
+                {
+                    (DataContext as ThumbnailItemModel).UnHighlightThumbnail();
+                };
+            MouseDown += (s, e) =>
+                {
+                    (DataContext as ThumbnailItemModel).StartSelectingPhotos(Keyboard.Modifiers);
+                };
+            MouseUp += (s, e) =>
+                {
+                    (DataContext as ThumbnailItemModel).StopSelectingPhotos(Keyboard.Modifiers);
+                    // MouseUp is marked handled after the selection is finished, so other handlers
+                    // for this event see it already dealt with.
+                    e.Handled = true;
+                };
+        }
+    }
+}

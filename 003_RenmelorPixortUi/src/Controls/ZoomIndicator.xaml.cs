@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace Renmelor.Pixort.Ui.Controls
+{
+    public partial class ZoomIndicator : UserControl
+    {
+        public ZoomIndicator()
+        {
+            InitializeComponent();
+        }
+    }
+}

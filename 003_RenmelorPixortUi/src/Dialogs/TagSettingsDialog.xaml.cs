@@ -1,0 +1,17 @@
+using System.Windows;
+
+namespace Renmelor.Pixort.Ui.Dialogs {
+	public partial class TagSettingsDialog : Window {
+
+		/// <summary>
+		/// This window has only an OK button that closes it.
+		/// </summary>
+		public TagSettingsDialog() {
+			InitializeComponent();
+		}
+
+		private void OkClicked(object sender, RoutedEventArgs e) {
+			Close();
+		}
+	}
+}

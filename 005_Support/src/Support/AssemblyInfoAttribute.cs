@@ -1,0 +1,8 @@
+using System;
+
+namespace Support
+{
+    internal class AssemblyInfoAttribute : System.Attribute {
+        public AssemblyInfoAttribute(string str) {}
+    }
+}
