@@ -2,6 +2,7 @@ using System.Windows.Media.Imaging;
 using System;
 using Renmelor.Pixort.Utility;
 using Renmelor.Pixort.DomainModel;
+using App.Codes;
 
 
 namespace Caching
@@ -13,10 +14,10 @@ namespace Caching
         /// </summary>
         public ImageData()
         {
-            this.Metadata = new ExifMetadata();
+            this.Metadata = new MetadataTags();
         }
 
-        public ImageData(BitmapSource bitmapSource, ExifMetadata metadata)
+        public ImageData(BitmapSource bitmapSource, MetadataTags metadata)
         {
             this.BitmapSource = bitmapSource;
             this.Metadata = metadata;
@@ -24,7 +25,7 @@ namespace Caching
 
         public BitmapSource BitmapSource { get; private set; }
 
-        public ExifMetadata Metadata { get; private set; }
+        public MetadataTags Metadata { get; private set; }
 
         /// <summary>
         /// True when no bitmap was produced, as for a failed load.

@@ -1,4 +1,5 @@
 using System.Windows.Media.Imaging;
+using App.Codes;
 
 namespace Caching
 {
@@ -11,13 +12,13 @@ namespace Caching
         /// Counts 256-bin RGB histograms; a nonzero maxScanPixels samples every skip-th pixel, e.g.
         /// 1,000,000 pixels with a limit of 300,000 gives a skip of 4.
         /// </summary>
-        public static HistogramData Compute(BitmapSource image, Int32 maxScanPixels = 0)
+        public static ColorHistogram Compute(BitmapSource image, Int32 maxScanPixels = 0)
         {
             var redHistogram = new Int32[256];
             var greenHistogram = new Int32[256];
             var blueHistogram = new Int32[256];
 
-            var imageData = new HistogramData(redHistogram, greenHistogram, blueHistogram);
+            var imageData = new ColorHistogram(redHistogram, greenHistogram, blueHistogram);
 
             var totalPixels = image.PixelWidth * image.PixelHeight;
 

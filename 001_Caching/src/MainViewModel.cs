@@ -12,6 +12,7 @@ namespace Caching
     using Renmelor.Pixort.Core;
     using Renmelor.Pixort.DomainModel;
     using Renmelor.Pixort.Utility;
+    using TransferMode = PhotoOrganizer.TransferMode;
 
     /// <summary>
     /// View model for the main window. It holds the open project, the focused photo, the default
@@ -505,7 +506,7 @@ namespace Caching
             operation.OnCompleted(
                 () =>
                     {
-                        IEnumerable<Photo> photos = PhotoBuilder.BuildPhotos(this.fileSystemService.GetImageFiles(path, forceNew));
+                        IEnumerable<Photo> photos = PhotoBuilder.BuildPhotos(this.fileSystemService.ListFileNames(path, forceNew));
                         newProject = new Project(path, photos);
                         // Each default tag is copied, so edits to the project's tags do not change
                         // DefaultTags.
@@ -567,17 +568,17 @@ namespace Caching
             {
                 switch (rotation)
                 {
-                    case Rotation.Rotate0CounterClockwise:
-                        photo.Rotation = Rotation.Rotate90Clockwise;
+                    case Rotation.Deg0:
+                        photo.Rotation = Rotation.Deg90;
                         break;
-                    case Rotation.Rotate90Clockwise:
-                        photo.Rotation = Rotation.Rotated180Degrees;
+                    case Rotation.Deg90:
+                        photo.Rotation = Rotation.Deg180;
                         break;
-                    case Rotation.Rotated180Degrees:
-                        photo.Rotation = Rotation.Rotate270Clockwise;
+                    case Rotation.Deg180:
+                        photo.Rotation = Rotation.Deg270;
                         break;
-                    case Rotation.Rotate270Clockwise:
-                        photo.Rotation = Rotation.Rotate0CounterClockwise;
+                    case Rotation.Deg270:
+                        photo.Rotation = Rotation.Deg0;
                         break;
                 }
             }
@@ -585,17 +586,17 @@ namespace Caching
             {
                 switch (rotation)
                 {
-                    case Rotation.Rotate0CounterClockwise:
-                        photo.Rotation = Rotation.Rotate270Clockwise;
+                    case Rotation.Deg0:
+                        photo.Rotation = Rotation.Deg270;
                         break;
-                    case Rotation.Rotate90Clockwise:
-                        photo.Rotation = Rotation.Rotate0CounterClockwise;
+                    case Rotation.Deg90:
+                        photo.Rotation = Rotation.Deg0;
                         break;
-                    case Rotation.Rotated180Degrees:
-                        photo.Rotation = Rotation.Rotate90Clockwise;
+                    case Rotation.Deg180:
+                        photo.Rotation = Rotation.Deg90;
                         break;
-                    case Rotation.Rotate270Clockwise:
-                        photo.Rotation = Rotation.Rotated180Degrees;
+                    case Rotation.Deg270:
+                        photo.Rotation = Rotation.Deg180;
                         break;
                 }
             }
@@ -645,7 +646,7 @@ namespace Caching
         {
             if (this.DialogService.Matches(Strings.MainViewModel_Execute_Title, Strings.MainViewModel_Execute_Message))
             {
-                this.ExecuteResult(TransferMode.Copy, "ProcessType_Move");
+                this.ExecuteResult(TransferMode.Move, Strings.ProcessType_Move);
             }
         }
 
@@ -659,7 +660,7 @@ namespace Caching
         {
             if (this.DialogService.Matches(Strings.MainViewModel_Execute_Title, Strings.MainViewModel_ExecuteCopy_Message))
             {
-                this.ExecuteResult(TransferMode.Move, "ProcessType_Copy");
+                this.ExecuteResult(TransferMode.Copy, Strings.ProcessType_Copy);
             }
         }
 

@@ -14,9 +14,9 @@ namespace Caching {
             var bitmapPaths = new List<string>();
             var sidecarPaths = new List<string>();
             var videoPaths = new List<string>();
-            var bitmapExtensions = BitmapFile.FileTypes.SelectMany(fileType => fileType.Extensions).ToList();
-            var sidecarExtensions = SidecarFile.FileTypes.SelectMany(fileType => fileType.Extensions).ToList();
-            var videoExtensions = VideoFile.FileTypes.SelectMany(fileType => fileType.Extensions).ToList();
+            var bitmapExtensions = BitmapFile.Formats.SelectMany(fileType => fileType.Extensions).ToList();
+            var sidecarExtensions = SidecarFile.SidecarFormats.SelectMany(fileType => fileType.Extensions).ToList();
+            var videoExtensions = VideoFile.VideoFormats.SelectMany(fileType => fileType.Extensions).ToList();
 
             foreach (var path in paths) {
                 // Extensions are compared lowercased and without the dot, so "IMG.JPG" and

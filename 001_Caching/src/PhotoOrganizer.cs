@@ -23,7 +23,7 @@ var rootFolder = project.RootFolder; var result = new List<string>();if(project.
                         {
                             // If the folder cannot be made, one message is recorded for the
                             // destination and every file of that photo is skipped.
-                            fileSystem.CreateDirectory(destination);
+                            fileSystem.EnsureDirectory(destination);
                             foreach(var file in photo.Files)
                             {
                                 var fileName = Path.GetFileName(file.Path);

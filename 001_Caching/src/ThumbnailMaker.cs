@@ -7,6 +7,7 @@ using System.Net;
 using System.Reflection;
 using System.Windows.Media.Imaging;
 using Renmelor.Pixort.DomainModel;
+using App.Codes;
 
 namespace Caching {
     public static class ThumbnailMaker {
@@ -29,8 +30,8 @@ namespace Caching {
             BitmapFile bitmapFile = null;
             // The order of BitmapFile.FileTypes sets the preference: the first type with a
             // matching file is used for the preview.
-            foreach (var fileType in BitmapFile.FileTypes) {
-                bitmapFile = bitmapFiles.FirstOrDefault(candidate => candidate.FileType == fileType);
+            foreach (var fileType in BitmapFile.Formats) {
+                bitmapFile = bitmapFiles.FirstOrDefault(candidate => candidate.Format == fileType);
                 if (bitmapFile != null) break;
             }
             try {
@@ -55,18 +56,18 @@ namespace Caching {
         public static ImageData LoadImage(BitmapFile bitmapFile, ScanMode mode) {
             try {
                 var image = new BitmapImage();
-                var metadata = new ExifMetadata();
+                var metadata = new MetadataTags();
                 image.BeginInit();
                 // OnLoad decodes everything during EndInit, so the raw streams can be disposed
                 // right after and the frozen image stays usable.
                 image.CacheOption = BitmapCacheOption.OnLoad;
 
-                if (mode == ScanMode.Thumbnail) {
+                if (mode == ScanMode.Quick) {
                     // Thumbnail mode decodes at 80 pixels wide; height follows the aspect ratio.
                     image.DecodePixelWidth = 80;
                 }
 
-                if (bitmapFile.FileType == ImageKind.Raw) {
+                if (bitmapFile.Format == ImageFormats.Raw) {
                     using (var rawStream = new MemoryStream(DecodeRaw(bitmapFile.Path)))
                     using (var seekableStream = new SeekableStream(rawStream)) {
                         image.StreamSource = seekableStream;
@@ -142,7 +143,7 @@ namespace Caching {
                 var duration = grabber.DurationSeconds;
                 // Grabs the frame at 10% of the duration but no later than one second: a 5 s clip
                 // gives 0.5 s, a 60 s clip gives 1 s.
-                return new ImageData(grabber.CaptureFrame(Math.Min(1.0, duration * 0.1)), new ExifMetadata());
+                return new ImageData(grabber.CaptureFrame(Math.Min(1.0, duration * 0.1)), new MetadataTags());
             }
             finally {
                 // Release runs on success and failure alike, but only after Acquire has returned a

@@ -6,6 +6,7 @@ using System.Windows.Media.Imaging;
 using System.Windows;
 using Renmelor.Pixort.DomainModel;
 using Renmelor.Pixort.Utility;
+using Rotation = Renmelor.Pixort.DomainModel.Rotation;
 
 namespace Caching
 {
@@ -51,19 +52,19 @@ namespace Caching
 
             // The EXIF rotation is inverted for 90 and 270 degrees so the photo is turned back
             // upright; 180 is its own inverse, and other values leave the photo unchanged.
-            Rotation rotation = bitmapSourceWithMetadata.Metadata.Rotation;
+            Rotation rotation = bitmapSourceWithMetadata.Metadata.Orientation;
 
-            if (rotation == Rotation.Rotate90)
+            if (rotation == Rotation.Deg90)
             {
-                photo.Rotation = Rotation.Rotate270;
+                photo.Rotation = Rotation.Deg270;
             }
-            else if (rotation == Rotation.Rotate180)
+            else if (rotation == Rotation.Deg180)
             {
-                photo.Rotation = Rotation.Rotate180;
+                photo.Rotation = Rotation.Deg180;
             }
-            else if (rotation == Rotation.Rotate270)
+            else if (rotation == Rotation.Deg270)
             {
-                photo.Rotation = Rotation.Rotate90;
+                photo.Rotation = Rotation.Deg90;
             }
 
             // Cached before notifying, so callbacks that call Request or GetCachedImage find the

@@ -7,6 +7,7 @@ using System.Linq;
 using Renmelor.Pixort.DomainModel;
 using System.Runtime.Serialization;
 using ExifLib;
+using App.Codes;
 namespace Caching {
 	public abstract class TrialStatus {
 		public static readonly int TrialPeriodDays = 30;
@@ -123,23 +124,23 @@ namespace Caching {
 }
 namespace Caching {
 	public static class ExifExtractor {
-		public static ExifMetadata ReadExif(Stream stream) {
-			var entries = new List<ExifEntry>();
+		public static MetadataTags ReadExif(Stream stream) {
+			var entries = new List<ExifTag>();
 			try {
 				using (var reader = new ExifReader(stream)) {
 					// Every tag defined in ExifTags is tried, and only the tags present in the
 					// file are kept.
-					foreach (ushort tag in Enum.GetValues(typeof(ExifTags)).Cast<ushort>()) {
+					foreach (ushort tag in Enum.GetValues(typeof(StatusCode)).Cast<ushort>()) {
 						Object value;
 						if (reader.GetTagValue(tag,
 							out value)) {
-							var tagName = Enum.GetName(typeof(ExifTags), tag);
-							entries.Add(new ExifEntry(tag,
+							var tagName = Enum.GetName(typeof(StatusCode), tag);
+							entries.Add(new ExifTag(tag,
 								tagName, value));
 						}
 					}
 				}
-				return new ExifMetadata(entries);
+				return new MetadataTags(entries);
 			}
 			catch (ExifLibException) {
 				// Library and range errors from a corrupt block both surface as
@@ -150,7 +151,7 @@ namespace Caching {
 				throw new PhotoFileException("Invalid EXIF block", String.Empty);
 			}
 		}
-		public static ExifMetadata
+		public static MetadataTags
 			ReadExif(PhotoFile photoFile) {
 			using (var fileStream =
 				new FileStream(photoFile.Path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {

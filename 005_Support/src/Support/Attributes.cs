@@ -109,4 +109,14 @@ namespace Support
     {
         public ParameterFlagAttribute() { }
     }
+
+    public enum UseKind
+    {
+        Default,
+    }
+
+    public enum TargetKind
+    {
+        Default,
+    }
 }

@@ -13,7 +13,7 @@ namespace Support
     /// environment, a dummy FileSystemBase implementation would be used
     /// instead.
     /// </remarks>
-    public class FileSystem : FileSystemBase
+    public class FileSystem : Caching.IFileSystemService
     {
         /// <summary>
         /// Moves the given file from the source path to the destination path.

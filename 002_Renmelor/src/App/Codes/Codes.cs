@@ -8,7 +8,7 @@ namespace App.Codes
     /// make ToString and parsing return an unpredictable name for it. Never renumber a member,
     /// because its value is the tag code itself rather than a position.
     /// </summary>
-    public enum StatusCode
+    public enum StatusCode : ushort
     {
         /// <summary>
         /// Codes 0 to 30 form a separate low block from the three-digit and five-digit codes below.

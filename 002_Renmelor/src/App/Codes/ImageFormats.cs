@@ -1,3 +1,5 @@
+using Support;
+
 namespace App.Codes
 {
     public static class ImageFormats
@@ -9,7 +11,7 @@ namespace App.Codes
         static ImageFormats()
         {
             // Raw covers ten extensions.
-            Raw = new FormatDescriptor(
+            Raw = new FileFilter(
                 StringTable.ReadString(1),
                 new[]
                     {
@@ -26,20 +28,20 @@ namespace App.Codes
                     });
             // Offsets must match StringTable's layout exactly; moving one shifts which text each
             // descriptor gets.
-            Tiff = new FormatDescriptor(
+            Tiff = new FileFilter(
                 StringTable.ReadString(78),
                 new[]
                     {
                         StringTable.ReadString(87),
                         StringTable.ReadString(94)
                     });
-            Png = new FormatDescriptor(
+            Png = new FileFilter(
                 StringTable.ReadString(103),
                 new[]
                     {
                         StringTable.ReadString(110)
                     });
-            Jpeg = new FormatDescriptor(
+            Jpeg = new FileFilter(
                 StringTable.ReadString(117),
                 new[]
                     {
@@ -51,9 +53,9 @@ namespace App.Codes
         /// <summary>
         /// Set once in the static constructor and never changed afterwards.
         /// </summary>
-        public static FormatDescriptor Jpeg { get; private set; }
-        public static FormatDescriptor Tiff { get; private set; }
-        public static FormatDescriptor Png { get; private set; }
-        public static FormatDescriptor Raw { get; private set; }
+        public static FileFilter Jpeg { get; private set; }
+        public static FileFilter Tiff { get; private set; }
+        public static FileFilter Png { get; private set; }
+        public static FileFilter Raw { get; private set; }
     }
 }

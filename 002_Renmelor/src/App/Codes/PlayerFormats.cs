@@ -1,3 +1,5 @@
+using Support;
+
 namespace App.Codes
 {
     public static class PlayerFormats
@@ -6,11 +8,11 @@ namespace App.Codes
         /// Assigned once in the static constructor. The extensions are lowercase and have no
         /// leading dot.
         /// </summary>
-        public static FormatDescriptor MediaPlayerCompatible { get; private set; }
+        public static FileFilter MediaPlayerCompatible { get; private set; }
 
         static PlayerFormats()
         {
-            MediaPlayerCompatible = new FormatDescriptor("MediaPlayer",
+            MediaPlayerCompatible = new FileFilter("MediaPlayer",
                 new[] { "jpeg", "jpg", "png", "gif", "bmp", "tif", "tiff" });
         }
     }

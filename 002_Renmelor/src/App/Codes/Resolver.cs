@@ -45,9 +45,9 @@ namespace App.Codes
             if (args.Name.StartsWith(resourceName))
             {
                 Stream resourceStream = executingAssembly.GetManifestResourceStream(resourceName);
-                // The resource bytes go through PayloadReader with the fixed value 97 before
+                // The resource bytes go through ResourceDecoder with the fixed value 97 before
                 // loading; changing that value changes what gets loaded.
-                byte[] assemblyData = PayloadReader.ReadPayloadSafe(97L, resourceStream);
+                byte[] assemblyData = Common.ResourceDecoder.DecodeResourceSafely(97L, resourceStream);
                 return Assembly.Load(assemblyData);
             }
             return null;

@@ -6,6 +6,7 @@ using System.Runtime.Serialization;
 namespace Renmelor.Pixort.DomainModel
 {
     using App.Codes;
+    using Support;
 
     [DataContract]
     public class BitmapFile : PhotoFile
@@ -15,7 +16,7 @@ namespace Renmelor.Pixort.DomainModel
         {
         }
 
-        public FormatDescriptor Format
+        public FileFilter Format
         {
             get
             {
@@ -28,7 +29,7 @@ namespace Renmelor.Pixort.DomainModel
             }
         }
 
-        public static IEnumerable<FormatDescriptor> Formats
+        public static IEnumerable<FileFilter> Formats
         {
             get
             {

@@ -22,4 +22,10 @@ namespace Renmelor.Pixort.DomainModel
         Relative = 0,
         Absolute = 1,
     }
+
+    public enum MediaKind
+    {
+        Image,
+        Video,
+    }
 }

@@ -75,14 +75,14 @@ namespace Renmelor.Pixort.DomainModel
             }
         }
 
-        public ToggleState MediaType
+        public MediaKind MediaType
         {
             get
             {
-                // Only the first file decides the kind: On when it is a VideoFile, otherwise Off.
+                // Only the first file decides the kind: Video when it is a VideoFile, otherwise Image.
                 return this.Files.First() is VideoFile
-                           ? ToggleState.On
-                           : ToggleState.Off;
+                           ? MediaKind.Video
+                           : MediaKind.Image;
             }            
         }
 

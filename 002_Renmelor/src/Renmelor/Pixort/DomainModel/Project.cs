@@ -105,6 +105,16 @@ namespace Renmelor.Pixort.DomainModel
             SelectedPhotos = seleted;
         }
 
+        /// <summary>
+        /// Every change of tags ends here: the selection moves on past tagged photos, then the
+        /// project is written to its file in the root folder, the file SetStatus loads.
+        /// </summary>
+        public void Save()
+        {
+            RebalanceSelection();
+            Caching.XmlObjectSerializer.SaveObject(this, System.IO.Path.Combine(RootFolder, Caching.Settings.ProjectFileName));
+        }
+
         public IEnumerable<Photo> UnsortedPhotos
         {
             get

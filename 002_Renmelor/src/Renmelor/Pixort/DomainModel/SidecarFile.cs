@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using App.Codes;
+using Support;
 
 namespace Renmelor.Pixort.DomainModel
 {
@@ -15,15 +16,15 @@ namespace Renmelor.Pixort.DomainModel
         /// Each read returns a new array. A lookup compares each extension against its descriptor's
         /// list.
         /// </summary>
-        public static IEnumerable<FormatDescriptor> SidecarFormats
+        public static IEnumerable<FileFilter> SidecarFormats
         {
             get
             {
 
                 return new[]
                                   {
-                                      new FormatDescriptor("jpeg",new[] {"jpeg"}),
-                                      new FormatDescriptor("3gp",new[] {"3gp"})
+                                      new FileFilter("jpeg",new[] {"jpeg"}),
+                                      new FileFilter("3gp",new[] {"3gp"})
                                   };
             }
         }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
 using App.Codes;
+using Support;
 
 namespace Renmelor.Pixort.DomainModel
 {
@@ -13,7 +14,7 @@ namespace Renmelor.Pixort.DomainModel
         {
         }
 
-        public FormatDescriptor MatchedFormat
+        public FileFilter MatchedFormat
         {
             get
             {
@@ -24,7 +25,7 @@ namespace Renmelor.Pixort.DomainModel
             }
         }
 
-        public static IEnumerable<FormatDescriptor> VideoFormats
+        public static IEnumerable<FileFilter> VideoFormats
         {
             get
             {

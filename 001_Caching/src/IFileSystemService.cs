@@ -1,0 +1,13 @@
+namespace Caching {
+    using System.Collections.Generic;
+    /// <summary>
+    /// The file operations the program needs; Support.FileSystem does them on the real disk.
+    /// </summary>
+    public interface IFileSystemService { void MoveFile(string src, string dst);
+        void CopyFile(string src, string dst);
+        IEnumerable<string> ListFileNames(string folderPath, bool allFolders);
+        void EnsureDirectory(string folderPath);
+        bool DirectoryExists(string folderPath);
+        bool FileExists(string folderPath);
+        void DeleteFile(string path); }
+}
