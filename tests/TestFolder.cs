@@ -61,6 +61,7 @@ namespace Pixort.Tests
         public void RegisterObserver(NotifyPropertyChangedObject observer) { }
         public void UnregisterObserver(NotifyPropertyChangedObject observer) { }
         public void ClearCache() { }
-        public string ResolvePath(string path) { return path; }
+        public string Folder { get; set; }
+        public string ResolvePath(string path) { return Folder; }
     }
 }

@@ -3,6 +3,7 @@ using System.Linq;
 using Renmelor.Pixort.DomainModel;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using Caching;
 namespace FolderBrowser
 {
     public class HistogramViewModel : NotifyPropertyChangedObject
@@ -54,7 +55,7 @@ namespace FolderBrowser
             // A null image leaves the previous segments in place rather than clearing them.
             if (_image != null)
             {
-                var histogram = _image.GetHistogram(1000000);
+                var histogram = ImageHistogram.Compute(_image, 1000000);
                 // The order red, green, blue must match the ElementAt indexes below.
                 var pathSegmentCollections = new int[][] { histogram.RedCounts, histogram.GreenCounts, histogram.BlueCounts }
                 .BuildSegmentCollections(3);

@@ -256,7 +256,7 @@ namespace FolderBrowser
                 if (factor != _ZoomFactor)
                 { 
                     _ZoomFactor = factor;
-                    this.NotifyAfterPropertyChange("ZoomFactor");
+                    this.RaisePropertyChanged("ZoomFactor");
                     this.Recompute();
                 }
             }
@@ -278,7 +278,7 @@ namespace FolderBrowser
                 if (factor != _PanFactor)
                 {
                     _PanFactor = factor;
-                    this.NotifyAfterPropertyChange("PanFactor");
+                    this.RaisePropertyChanged("PanFactor");
                     this.Recompute();
                 }
             }
@@ -317,7 +317,7 @@ namespace FolderBrowser
             set
             {
                 _RenderTransform = value;
-                this.NotifyAfterPropertyChange("RenderTransform");
+                this.RaisePropertyChanged("RenderTransform");
             }
         }
 
@@ -337,14 +337,14 @@ namespace FolderBrowser
             System.Windows.Media.TranslateTransform th = new System.Windows.Media.TranslateTransform();
             // Rotating about the origin moves the image into negative coordinates; these shifts by
             // the rotated width or height bring its top-left corner back to 0,0.
-            if (Rotation == Rotation.Rotate90)
+            if (Rotation == Rotation.Deg90)
                 th.X = fit.RotatedImageSize.Width;
-            else if (Rotation == Rotation.Rotate180)
+            else if (Rotation == Rotation.Deg180)
             {
                 th.X = fit.RotatedImageSize.Width;
                 th.Y = fit.RotatedImageSize.Height;
             }
-            else if (Rotation == Rotation.Rotate270)
+            else if (Rotation == Rotation.Deg270)
                 th.Y = fit.RotatedImageSize.Height;
 
 
@@ -408,7 +408,7 @@ namespace FolderBrowser
             set
             {
                 _Width = value;
-                this.NotifyPropertyChanged("Width");
+                this.RaisePropertyChanged("Width");
                 this.RecomputeAllPositions();
             }
         }
@@ -431,7 +431,7 @@ namespace FolderBrowser
                 {
                     // A copy is stored, so later changes to the caller's collection are not seen.
                     _Photos = value.ToList();
-                    this.NotifyPropertyChanged("Photos");
+                    this.RaisePropertyChanged("Photos");
                     this.RecomputeAllPositions();
                 }
             }
@@ -443,9 +443,9 @@ namespace FolderBrowser
         {
             // The counts and height are computed on demand, so notifying them is all that a
             // recompute needs.
-            this.NotifyPropertyChanged("ColumnCount");
-            this.NotifyPropertyChanged("RowCount");
-            this.NotifyPropertyChanged("TotalHeight");
+            this.RaisePropertyChanged("ColumnCount");
+            this.RaisePropertyChanged("RowCount");
+            this.RaisePropertyChanged("TotalHeight");
         }
 
         public static double GetHeightForRows(int rows)

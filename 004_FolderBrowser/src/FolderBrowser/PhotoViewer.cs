@@ -5,6 +5,8 @@ using System.Windows.Media.Imaging;
 using Renmelor.Pixort.Core;
 using Renmelor.Pixort.DomainModel;
 using Renmelor.Pixort.Utility;
+using Caching;
+using Rotation = Renmelor.Pixort.DomainModel.Rotation;
 
 namespace FolderBrowser
 {
@@ -18,10 +20,10 @@ namespace FolderBrowser
     /// </summary>
     public class PhotoViewer : HighlightableItem
     {
-        private readonly IImageLoader _repository;
+        private readonly IThumbnailProvider _repository;
         private readonly Project _project;
-        private LoadedImage _image;
-        private LoadedImage _temporaryImage;
+        private ImageData _image;
+        private ImageData _temporaryImage;
         private bool _isFullscreen;
         private Point _lastPosition;
         private Point _lastPan;
@@ -34,7 +36,7 @@ namespace FolderBrowser
         private bool _isFullscreenEnabled = true;
         private ThumbnailState _interactionMode;
 
-        public PhotoViewer(IImageLoader repository, Project project)
+        public PhotoViewer(IThumbnailProvider repository, Project project)
         {
             _repository = repository;
             _project = project;
@@ -63,7 +65,7 @@ namespace FolderBrowser
                         if (_temporaryImage == null && (object)_nextPhoto != Photo)
                         {
                             _nextPhoto = Photo;
-                            _repository.GetProxy(Photo, SetNextPhoto);
+                            _repository.LoadThumbnailAsync(Photo, SetNextPhoto);
                         }
 
                         // The full-res request is made even while the proxy is pending, so both
@@ -71,7 +73,7 @@ namespace FolderBrowser
                         if ((object)_nextFullResPhoto != Photo && IsFullResEnabled)
                         {
                             _nextFullResPhoto = Photo;
-                            _repository.GetImage(Photo, SetNextFullResPhoto);
+                            _repository.LoadPreviewAsync(Photo, SetNextFullResPhoto);
                         }
                     }
 
@@ -214,7 +216,7 @@ namespace FolderBrowser
             _temporaryImage = null;
         }
 
-        private void SetNextPhoto(Photo photo, LoadedImage image)
+        private void SetNextPhoto(Photo photo, ImageData image)
         {
             // Callbacks can arrive after Photo has changed, so results for any other photo are
             // dropped.
@@ -230,7 +232,7 @@ namespace FolderBrowser
             }
 
             // A corrupt proxy is ignored and the view keeps waiting for the full-res image.
-            if (image.IsCorrupt)
+            if (image.IsEmpty)
             {
                 return;
             }
@@ -251,7 +253,7 @@ namespace FolderBrowser
             MetadataControlModel.Metadata = image.Metadata;
         }
 
-        private void SetNextFullResPhoto(Photo photo, LoadedImage image)
+        private void SetNextFullResPhoto(Photo photo, ImageData image)
         {
             if (photo != Photo)
             {
@@ -264,7 +266,7 @@ namespace FolderBrowser
                 return;
             }
 
-            if (image.IsCorrupt)
+            if (image.IsEmpty)
             {
                 return;
             }
@@ -284,7 +286,7 @@ namespace FolderBrowser
             {
                 // The result is thrown away. The request only warms the loader for the photo after
                 // this one, and is skipped when this photo is last or not in the unsorted list.
-                _repository.GetImage(photos[photoIndex + 1], (p, i) => { });
+                _repository.LoadPreviewAsync(photos[photoIndex + 1], (p, i) => { });
             }
         }
 

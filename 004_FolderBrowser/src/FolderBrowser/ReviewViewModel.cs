@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using Renmelor.Pixort.DomainModel;
+using Caching;
 
 namespace FolderBrowser
 {
@@ -12,8 +13,8 @@ namespace FolderBrowser
     {
         // Fields
 
-        private readonly ApplicationModel _photoProcessor;
-        private readonly IImageLoader _imageLoader;
+        private readonly IWorkspace _photoProcessor;
+        private readonly IThumbnailProvider _imageLoader;
 
         private bool _isUpdatingZoomOrPan;
         private bool _areMetadataWidgetsVisible;
@@ -31,9 +32,9 @@ namespace FolderBrowser
         private double _canvasHeight;
         private bool _areHistogramWidgetsVisible = true;
         private Visibility _hiddenPhotoWarningVisibility = Visibility.Collapsed;
-        private readonly ControlFactory _controlFactory = new ControlFactory();
+        private readonly VideoFrameGrabberManager _controlFactory = new VideoFrameGrabberManager();
 
-        public ReviewViewModel(ApplicationModel photoProcessor, IImageLoader imageLoader)
+        public ReviewViewModel(IWorkspace photoProcessor, IThumbnailProvider imageLoader)
         {
             InteractionMode = ThumbnailState.Default;
             // A non-zero canvas size keeps the grid calculation from working with an empty area
@@ -125,7 +126,7 @@ namespace FolderBrowser
             private set
             {
                 _reviewPhotoControlModels = value;
-                RaisePropertyChangedEvent(nameof(ReviewPhotoControlModels));
+                RaisePropertyChanged(nameof(ReviewPhotoControlModels));
             }
         }
 
@@ -156,7 +157,7 @@ namespace FolderBrowser
             {
                 if (value == _hiddenPhotoWarningVisibility) return;
                 _hiddenPhotoWarningVisibility = value;
-                RaisePropertyChangedEvent(nameof(HiddenPhotoWarningVisibility));
+                RaisePropertyChanged(nameof(HiddenPhotoWarningVisibility));
             }
         }
 
@@ -167,7 +168,7 @@ namespace FolderBrowser
             {
                 if (value == _hiddenPhotoWarningNumber) return;
                 _hiddenPhotoWarningNumber = value;
-                RaisePropertyChangedEvent(nameof(HiddenPhotoWarningNumber));
+                RaisePropertyChanged(nameof(HiddenPhotoWarningNumber));
             }
         }
 
@@ -206,7 +207,7 @@ namespace FolderBrowser
 
         private void OnPhotoProcessorPropertyChanged(object sender, PropertyChangedEventArgs eventArgs)
         {
-            if (eventArgs.PropertyName == nameof(ApplicationModel.FocusedPhoto))
+            if (eventArgs.PropertyName == nameof(IWorkspace.FocusedPhoto))
             {
                 UpdatePhotoHighlight();
             }
@@ -222,7 +223,7 @@ namespace FolderBrowser
             var takenReviewPhotos = Project.SelectedPhotos.Take(MaxControlCount).ToList();
             var takenCount = takenReviewPhotos.Count();
             // Each photo's image is loaded here only to learn its pixel size for the grid.
-            var itemsWithSize = takenReviewPhotos.Select(x => new PhotoPair<LoadedImage, Photo>(_imageLoader.LoadImage(x), x));
+            var itemsWithSize = takenReviewPhotos.Select(x => new PhotoEventArgs { ImageData = _imageLoader.GetThumbnail(x), Photo = x });
             var itemsWithSizeArray = itemsWithSize.Select(x => GetDisplaySize(x)).ToArray();
 
             // The grid is fitted to the canvas and the display sizes; the canvas starts at 1 by 1
@@ -370,7 +371,7 @@ namespace FolderBrowser
             RunProcessAccordingToMode();
         }
 
-        protected override void HandleProjectPropertyChanged(object sender, PropertyChangedEventArgs eventArgs)
+        protected override void OnModelPropertyChanged(object sender, PropertyChangedEventArgs eventArgs)
         {
             RunProcessAccordingToMode();
         }
@@ -410,14 +411,14 @@ namespace FolderBrowser
             AreHistogramWidgetsVisible = !AreHistogramWidgetsVisible;
         }
 
-        private static Size GetDisplaySize(PhotoPair<LoadedImage, Photo> item)
+        private static Size GetDisplaySize(PhotoEventArgs item)
         {
             // Without a loaded bitmap the photo counts as 1 by 1, a square placeholder for the
             // grid.
             if (item.ImageData != null && item.ImageData.BitmapSource != null)
             {
                 // Rotated by a quarter turn: width and height swap
-                if (item.Photo.Rotation == Rotation.Rotate90 || item.Photo.Rotation == Rotation.Rotate270)
+                if (item.Photo.Rotation == Rotation.Deg90 || item.Photo.Rotation == Rotation.Deg270)
                 {
                     // A 4000 by 3000 image rotated 90 or 270 degrees is laid out as 3000 by 4000.
                     return new Size(item.ImageData.BitmapSource.PixelHeight, item.ImageData.BitmapSource.PixelWidth);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Renmelor.Pixort.Utility;
+using App.Codes;
 namespace FolderBrowser
 {
     /// <summary>
@@ -7,8 +8,8 @@ namespace FolderBrowser
     /// </summary>
     public class TagCollectionViewModel : NotifyPropertyChangedObject
     {
-        private PhotoMetadata _metadata;
-        public IEnumerable<MetadataItem> Items
+        private MetadataTags _metadata;
+        public IEnumerable<ExifTag> Items
         {
             get
             {
@@ -16,7 +17,7 @@ namespace FolderBrowser
                 return _metadata.Items;
             }
         }
-        public PhotoMetadata Metadata
+        public MetadataTags Metadata
         {
             get => _metadata;
             set

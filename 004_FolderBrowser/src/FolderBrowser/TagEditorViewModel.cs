@@ -1,6 +1,7 @@
 using Renmelor.Pixort.Utility;
 using Renmelor.Pixort.DomainModel;
 using System.Windows.Input;
+using Caching;
 namespace FolderBrowser
 {
     /// <summary>
@@ -8,10 +9,10 @@ namespace FolderBrowser
     /// </summary>
     public class TagEditorViewModel : NotifyPropertyChangedObject
     {
-        private readonly IPathResolver _selectFolderDialog;
+        private readonly IFolderScanner _selectFolderDialog;
 
 
-        public TagEditorViewModel(Tag tag, IPathResolver selectFolderDialog)
+        public TagEditorViewModel(Tag tag, IFolderScanner selectFolderDialog)
         {
             _selectFolderDialog = selectFolderDialog;
             this.Tag = tag;
@@ -64,7 +65,7 @@ namespace FolderBrowser
         private void BrowseAbsolutePathAction()
         {
             var initial = _tag.DestinationAbsolutePath;
-            var result = _selectFolderDialog.ShowDialog(initial);
+            var result = _selectFolderDialog.ResolvePath(initial);
             // A null result leaves the existing path untouched.
             if (result != null)
             {

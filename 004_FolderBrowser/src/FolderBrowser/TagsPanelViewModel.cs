@@ -7,6 +7,7 @@ using Renmelor.Pixort.UiModel.Panels;
 using Renmelor.Pixort.DomainModel;
 using Renmelor.Pixort.UiModel.Controls;
 using Renmelor.Pixort.Utility;
+using Caching;
 
 namespace FolderBrowser
 {
@@ -16,15 +17,15 @@ namespace FolderBrowser
     /// </summary>
     public class TagsPanelViewModel : ThumbnailSelectionModel
     {
-        private readonly IImageLoader _sourceFileFilter;
-        private readonly IPathResolver _userInteractionService;
+        private readonly IThumbnailProvider _sourceFileFilter;
+        private readonly IFolderScanner _userInteractionService;
         private double _thumbnailCollectionControlWidth;
         private double _tagCaptionWidth;
         private ICommand _addTagCommand;
         private ICommand _saveDefaultTagsCommand;
         private List<TagCollectionItem> _tagCollectionItems = new List<TagCollectionItem>();
 
-        public TagsPanelViewModel(IImageLoader sourceFileFilter, ICommand saveDefaultTagsCommand, IPathResolver userInteractionService)
+        public TagsPanelViewModel(IThumbnailProvider sourceFileFilter, ICommand saveDefaultTagsCommand, IFolderScanner userInteractionService)
         {
             _sourceFileFilter = sourceFileFilter;
             _userInteractionService = userInteractionService;
@@ -94,7 +95,7 @@ namespace FolderBrowser
         private void RemoveTag(Tag tag)
         {
             // Nothing is changed or saved unless the user answers yes.
-            var result = _userInteractionService.DisplayWarningYesNo("Remove?", $"Do you want to remove the tag {tag.Name}");
+            var result = _userInteractionService.Matches("Remove?", $"Do you want to remove the tag {tag.Name}");
             if (!result)
             {
                 return;
@@ -114,8 +115,9 @@ namespace FolderBrowser
 
         protected override void OnModelPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(IProject.Tags) ||
-                e.PropertyName == nameof(IProject.Photos))
+            if (e.PropertyName == nameof(Project.Tags) ||
+                e.PropertyName == nameof(Project.Photos) ||
+                e.PropertyName == nameof(Project.UnsortedPhotos))
             {
                 RefreshManagementPanel();
             }
@@ -169,7 +171,7 @@ namespace FolderBrowser
                 var editTagCommand = new RelayCommand(
                     _ =>
                     {
-                        _userInteractionService.Publish(new TagEditorViewModel(tag, _userInteractionService));
+                        _userInteractionService.RegisterObserver(new TagEditorViewModel(tag, _userInteractionService));
                     }
                 );
                 var tagCollectionItem =

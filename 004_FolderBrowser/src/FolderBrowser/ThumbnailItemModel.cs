@@ -5,6 +5,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Renmelor.Pixort.DomainModel;
 using Renmelor.Pixort.Utility;
+using Caching;
 
 namespace FolderBrowser
 {
@@ -17,9 +18,9 @@ namespace FolderBrowser
         /// still loading.
         /// </summary>
         private static BitmapSource _dummyImage;
-        private readonly IImageLoader _imageLoader;
+        private readonly IThumbnailProvider _imageLoader;
 
-        private LoadedImage _currentHandle;
+        private ImageData _currentHandle;
         private bool isMouseOverThumbnail;
         private bool _isSelected;
         private static Brush _mouseOverBackground;
@@ -37,7 +38,7 @@ namespace FolderBrowser
         private Photo _currentHandleIdentifier;
         private bool _clickIsReady;
 
-        public ThumbnailItemModel(IImageLoader imageLoader)
+        public ThumbnailItemModel(IThumbnailProvider imageLoader)
         {
             _imageLoader = imageLoader;
         }
@@ -70,7 +71,7 @@ namespace FolderBrowser
                 if (value != _width)
                 {
                     _width = value;
-                    NotifyPropertyChanged(Util.NameOf((ThumbnailItemModel m) => m.Width));
+                    RaisePropertyChanged(Util.NameOf((ThumbnailItemModel m) => m.Width));
                 }
             }
         }
@@ -83,7 +84,7 @@ namespace FolderBrowser
                 if (value != _height)
                 {
                     _height = value;
-                    NotifyPropertyChanged(Util.NameOf((ThumbnailItemModel m) => m.Height));
+                    RaisePropertyChanged(Util.NameOf((ThumbnailItemModel m) => m.Height));
                 }
             }
         }
@@ -101,7 +102,7 @@ namespace FolderBrowser
                         // Here, a thumbnail model *should* be derived from a photo model, so we can retreive its bitmap source with the image loader.  
                         // The behavior of the retreive method (callback fired depends on if thumbnail was already available or not) dictates that a handler be set before
                         // calling, so we set the one below
-                        _imageLoader.RetrieveThumbnailBitmapSource(Photo, OnSpecificThumbnailAvailable);
+                        _imageLoader.LoadThumbnailAsync(Photo, OnSpecificThumbnailAvailable);
                         _currentHandleIdentifier = Photo;
                     }
                     if (_currentHandle == null)
@@ -109,7 +110,7 @@ namespace FolderBrowser
                         return DummyImage;
                     }
                     // A load that failed shows CorruptImage instead of returning a broken bitmap.
-                    if (_currentHandle.HadLoadingError)
+                    if (_currentHandle.IsEmpty)
                     {
                         return CorruptImage;
                     }
@@ -147,7 +148,7 @@ namespace FolderBrowser
             set
             {
                 _isSelected = value;
-                NotifyPropertyChanged(Util.NameOf((ThumbnailItemModel m) => m.Background));
+                RaisePropertyChanged(Util.NameOf((ThumbnailItemModel m) => m.Background));
             }
         }
 
@@ -183,7 +184,7 @@ namespace FolderBrowser
             {
                 // Any media kind except Picture shows the film sprocket. Photo is read without a
                 // null check.
-                if (Photo.MediaType != MediaKind.Picture)
+                if (Photo.MediaType != MediaKind.Image)
                 {
                     return Visibility.Visible;
                 }
@@ -201,7 +202,7 @@ namespace FolderBrowser
             _currentHandle = null;
         }
 
-        private void OnSpecificThumbnailAvailable(Photo photo, LoadedImage loadedImage)
+        private void OnSpecificThumbnailAvailable(Photo photo, ImageData loadedImage)
         {
             // Results for a photo this item no longer shows are ignored, so a late callback cannot
             // bring back an old image.
@@ -213,7 +214,7 @@ namespace FolderBrowser
                     // Clearing the pending marker once the result arrives allows a new request
                     // after ClearLoadedImages.
                     _currentHandleIdentifier = null;
-                    NotifyPropertyChanged(Util.NameOf((ThumbnailItemModel vm) => vm.BitmapSource));
+                    RaisePropertyChanged(Util.NameOf((ThumbnailItemModel vm) => vm.BitmapSource));
                 }
             }
         }
@@ -221,13 +222,13 @@ namespace FolderBrowser
         public void BeginMouseOver()
         {
             isMouseOverThumbnail = true;
-            NotifyPropertyChanged(Util.NameOf((ThumbnailItemModel m) => m.Background));
+            RaisePropertyChanged(Util.NameOf((ThumbnailItemModel m) => m.Background));
         }
 
         public void EndMouseOver()
         {
             isMouseOverThumbnail = false;
-            NotifyPropertyChanged(Util.NameOf((ThumbnailItemModel m) => m.Background));
+            RaisePropertyChanged(Util.NameOf((ThumbnailItemModel m) => m.Background));
         }
 
         public void HandlePress(ModifierKeys modifierKeys)

@@ -6,6 +6,7 @@ using Renmelor.Pixort.UiModel.Controls;
 using Renmelor.Pixort.UiModel.Panels;
 using Renmelor.Pixort.Utility;
 using Renmelor.Pixort.Core;
+using Caching;
 
 namespace FolderBrowser
 {
@@ -14,7 +15,7 @@ namespace FolderBrowser
     /// </summary>
     public class UnsortedThumbnailViewModel : ThumbnailSelectionModel
     {
-        public UnsortedThumbnailViewModel(IImageLoader sourceFileFilter)
+        public UnsortedThumbnailViewModel(IThumbnailProvider sourceFileFilter)
         {
             ThumbnailCollectionControlModel = new ThumbnailCollectionControlModel(sourceFileFilter);
             ThumbnailCollectionControlModel.PhotoClicked += OnPhotoClicked;
@@ -33,19 +34,19 @@ namespace FolderBrowser
            
         protected override void OnModelPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(IProject.Tags))
+            if (e.PropertyName == nameof(Project.Tags) || e.PropertyName == nameof(Project.UnsortedPhotos))
             {
                 RefreshCollectionPanel();
                 return;
             }
-            if(e.PropertyName == nameof(IProject.SelectedPhotos))
+            if(e.PropertyName == nameof(Project.SelectedPhotos))
             {
                 // Only the first selected photo is shown as selected in this strip; an empty
                 // selection leaves the strip's selection unchanged.
                 if (Project.SelectedPhotos.Any())
                 {
                     var photo = Project.SelectedPhotos.First();
-                    ThumbnailCollectionControlModel.SetSelectedPhoto(photo);
+                    ThumbnailCollectionControlModel.ScrollToPhoto(photo);
                 }
             }                       
         }

@@ -1,6 +1,7 @@
 using Renmelor.Pixort.DomainModel;
 using Renmelor.Pixort.Utility;
 using Renmelor.Pixort.Core;
+using Caching;
 namespace FolderBrowser
 {
     /// <summary>
@@ -10,9 +11,9 @@ namespace FolderBrowser
     public class VideoSourceModel
     {
         private VideoFile _videoFile;
-        private ControlFactory _videoFrameGrabberFactory;
+        private VideoFrameGrabberManager _videoFrameGrabberFactory;
 
-        public VideoSourceModel(VideoFile videoFile, ControlFactory videoFrameGrabberFactory)
+        public VideoSourceModel(VideoFile videoFile, VideoFrameGrabberManager videoFrameGrabberFactory)
         {
             VideoFile = videoFile;
             VideoFrameGrabberFactory = videoFrameGrabberFactory;
@@ -22,7 +23,7 @@ namespace FolderBrowser
             get => _videoFile;
             private set => _videoFile = value;
         }
-        public ControlFactory VideoFrameGrabberFactory
+        public VideoFrameGrabberManager VideoFrameGrabberFactory
         {
             get => _videoFrameGrabberFactory;
             private set => _videoFrameGrabberFactory = value;

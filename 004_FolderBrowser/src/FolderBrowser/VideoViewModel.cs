@@ -3,6 +3,7 @@ using System.Windows.Input;
 using Renmelor.Pixort.DomainModel;
 using Renmelor.Pixort.Utility;
 using Renmelor.Pixort.Core;
+using Caching;
 
 namespace FolderBrowser
 {
@@ -12,13 +13,13 @@ namespace FolderBrowser
     /// </summary>
     public class VideoViewModel : HighlightableItem
     {
-        private readonly ControlFactory _viewportFrameModel;
+        private readonly VideoFrameGrabberManager _viewportFrameModel;
         private bool _isPlaying;
         private VideoSourceModel _filmStripControlModel;
         private ICommand _playPauseCommand;
         private ScrubberModel _scrubbingControlModel;
 
-        public VideoViewModel(ControlFactory viewportFrameModel)
+        public VideoViewModel(VideoFrameGrabberManager viewportFrameModel)
         {
             _viewportFrameModel = viewportFrameModel;
             ScrubbingControlModel = new ScrubberModel();
@@ -95,7 +96,7 @@ namespace FolderBrowser
         private bool CanCommandPlayPause(object o)
         {
             // A null Photo disables the command instead of throwing.
-            return Photo?.MediaType == MediaKind.VIDEO;
+            return Photo?.MediaType == MediaKind.Video;
         }
     }
 }

@@ -7,6 +7,7 @@ using System.ComponentModel;
 using Renmelor.Pixort.Utility;
 using Renmelor.Pixort.DomainModel;
 using Renmelor.Pixort.Core;
+using Caching;
 
 namespace FolderBrowser
 {
@@ -26,9 +27,9 @@ namespace FolderBrowser
         public static readonly double SmallDeskStarRatio = 0.2;
         public static readonly double BigDeskStarRatio = 5.0;
 
-        ApplicationModel applicationField;
+        IWorkspace applicationField;
 
-        public ApplicationModel Application
+        public IWorkspace Application
         {
             get
             {
@@ -272,9 +273,9 @@ namespace FolderBrowser
             }
         }
 
-        PhotoLoadQueue thumbnailPhotoLoadQueueField;
+        PhotoLoader thumbnailPhotoLoadQueueField;
 
-        public PhotoLoadQueue ThumbnailPhotoLoadQueue
+        public PhotoLoader ThumbnailPhotoLoadQueue
         {
             get
             {
@@ -286,9 +287,9 @@ namespace FolderBrowser
                 thumbnailPhotoLoadQueueField = value;
             }
         }
-        PhotoLoadQueue fullResPhotoLoadQueueField;
+        PhotoLoader fullResPhotoLoadQueueField;
 
-        public PhotoLoadQueue FullResPhotoLoadQueue
+        public PhotoLoader FullResPhotoLoadQueue
         {
             get
             {
@@ -336,9 +337,9 @@ namespace FolderBrowser
             }
         }
 
-        readonly PhotoLoadCoordinator photoViewManager;
+        readonly ThumbnailProvider photoViewManager;
 
-        public WorkspaceViewModel(ApplicationModel application)
+        public WorkspaceViewModel(IWorkspace application)
         {
             Application = application;
             Application.PropertyChanged += HandleApplicationPropertyChanged;
@@ -351,13 +352,13 @@ namespace FolderBrowser
 
             // Both queues are started before the coordinator and panel models that use them are
             // created.
-            ThumbnailPhotoLoadQueue = new PhotoLoadQueue(LoadQueueKind.Thumbnail);
-            ThumbnailPhotoLoadQueue.Start();
+            ThumbnailPhotoLoadQueue = new PhotoLoader(ScanMode.Quick);
+            ThumbnailPhotoLoadQueue.Start2();
 
-            FullResPhotoLoadQueue = new PhotoLoadQueue(LoadQueueKind.FullRes);
-            FullResPhotoLoadQueue.Start();
+            FullResPhotoLoadQueue = new PhotoLoader(ScanMode.Full);
+            FullResPhotoLoadQueue.Start2();
 
-            photoViewManager = new PhotoLoadCoordinator(ThumbnailPhotoLoadQueue, FullResPhotoLoadQueue);
+            photoViewManager = new ThumbnailProvider(ThumbnailPhotoLoadQueue, FullResPhotoLoadQueue);
             SelectedPanelModel = new ReviewViewModel(Application, photoViewManager);
             UnsortedPanelModel = new UnsortedThumbnailViewModel(photoViewManager);
 
@@ -417,13 +418,13 @@ namespace FolderBrowser
                 panel.IsFullScreen = true;
                 panel.InteractionMode = SelectedPanelModel.InteractionMode;
 
-                Application.DialogService.ShowCustomModal(panel);
+                Application.DialogService.UnregisterObserver(panel);
             }
         }
 
         void CloseFullscreen()
         {
-            Application.DialogService.CloseCustomModal();
+            Application.DialogService.ClearCache();
         }
 
         void HandleApplicationPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -447,6 +448,7 @@ namespace FolderBrowser
                 Application.Project.PropertyChanged += HandleProjectPropertyChanged;
 
                 OnPropertyChanged("UnsortedPhotosCountText");
+                OnPropertyChanged("SortedPhotosCountText");
             }
         }
         void HandleProjectPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -470,12 +472,12 @@ namespace FolderBrowser
                 {
                     // A path that does not exist is ignored, and the current project stays. The
                     // title is still refreshed.
-                    if (Application.FileSystemService.FolderExists(rootFolder))
+                    if (Application.FileSystemService.DirectoryExists(rootFolder))
                     {
-                        Application.CreateNewProject();
+                        Application.Close();
                         // Loads only the chosen folder itself. Subfolders are added through the
                         // scan command, which passes true.
-                        Application.AddPhotosFromFolder(rootFolder, false);
+                        Application.SetStatus(rootFolder, false);
                     }
                 }
 
@@ -488,13 +490,13 @@ namespace FolderBrowser
         /// </summary>
         public void CancelPhotoLoads()
         {
-            ThumbnailPhotoLoadQueue.SignalTermination();
-            FullResPhotoLoadQueue.SignalTermination();
+            ThumbnailPhotoLoadQueue.Stop();
+            FullResPhotoLoadQueue.Stop();
         }
 
         void HandleFolderPanelScanSubfoldersButtonClick(object parameter)
         {
-            Application.AddPhotosFromFolder(FolderPanelModel.SelectedPath, true);
+            Application.SetStatus(FolderPanelModel.SelectedPath, true);
         }
         bool HandleFolderPanelScanSubfoldersButtonCanExecute(object parameter)
         {
@@ -505,7 +507,7 @@ namespace FolderBrowser
 
         void HandleSortedPanelSortButtonClick(object parameter)
         {
-            Application.SortProject();
+            Application.Reload();
         }
 
         void HandleCollapseFolderPanelButtonClick(object parameter)

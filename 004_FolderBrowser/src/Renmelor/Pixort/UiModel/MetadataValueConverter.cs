@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Data;
 using FolderBrowser;
+using App.Codes;
 
 namespace Renmelor.Pixort.UiModel
 {
@@ -14,7 +15,7 @@ namespace Renmelor.Pixort.UiModel
             object parameter, 
             System.Globalization.CultureInfo culture)
         {
-            var metadataItem = metadataItemObject as MetadataItem;
+            var metadataItem = metadataItemObject as ExifTag;
 
             if (metadataItem == null)
             {

@@ -5,6 +5,7 @@ using System.Linq;
 using FolderBrowser;
 using Renmelor.Pixort.DomainModel;
 using Renmelor.Pixort.Utility;
+using Caching;
 
 namespace Renmelor.Pixort.UiModel.Controls
 {
@@ -14,10 +15,10 @@ namespace Renmelor.Pixort.UiModel.Controls
     /// </summary>
     public class ThumbnailCollectionControlModel : PhotoCanvasViewModel
     {
-        private readonly IImageLoader _imageLoader;
+        private readonly IThumbnailProvider _imageLoader;
         private IEnumerable<ThumbnailItemModel> _thumbnailControlModels;
 
-        public ThumbnailCollectionControlModel(IImageLoader imageLoader)
+        public ThumbnailCollectionControlModel(IThumbnailProvider imageLoader)
         {
             _thumbnailControlModels = new List<ThumbnailItemModel>();
             // Both events start with an empty handler, so raising them never needs a null check
@@ -58,13 +59,11 @@ namespace Renmelor.Pixort.UiModel.Controls
             if (e.PropertyName == Util.NameOf((ThumbnailCollectionControlModel m) => m.TotalHeight) ||
                 e.PropertyName == Util.NameOf((ThumbnailCollectionControlModel m) => m.ViewportHeight))
             {
-                NotifyPropertyChanged(Util.NameOf((ThumbnailCollectionControlModel m) => m.ScrollBarMaximum));
+                RaisePropertyChanged(Util.NameOf((ThumbnailCollectionControlModel m) => m.ScrollBarMaximum));
             }
-            else if (e.PropertyName == Util.NameOf((ThumbnailCollectionControlModel m) => m.PhotosInPhysicalCanvas) ||
-                     e.PropertyName == Util.NameOf((ThumbnailCollectionControlModel m) => m.FilterSettings) ||
-                     e.PropertyName == Util.NameOf((ThumbnailCollectionControlModel m) => m.Title))
+            else if (e.PropertyName == Util.NameOf((ThumbnailCollectionControlModel m) => m.PhotosInPhysicalCanvas))
             {
-                // When the photos in the canvas are changed, or if the filter settings are changed, revalidate which photos need to be thumbnails
+                // When the photos in the canvas are changed, revalidate which photos need to be thumbnails
                 SetupThumbnails();
             }
         }
