@@ -7,16 +7,18 @@ using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
+using Caching;
+using FolderBrowser;
 
 namespace Common
 {
-    public class DialogService : ViewServiceBase
+    public class DialogService : IFolderScanner
     {
         private Window _ReviewWindow;
 
         public MainWindow MainWindow { get; set; }
 
-        public DialogWindow CreateExecuterDialog(string title, string description, bool canBeCancelled)
+        public IScanOperation StartScan(string title, string description, bool canBeCancelled)
         {
             // Every dialog created here is owned by and centred on MainWindow, so it has to be
             // assigned before the first dialog is requested.
@@ -34,7 +36,7 @@ namespace Common
             };
         }
 
-        public void ShowExecutionResult(IEnumerable<string> lines)
+        public void RemoveFiles(IEnumerable<string> lines)
         {
             var dialog = new ExecutionResultDialog
             {
@@ -45,7 +47,7 @@ namespace Common
             dialog.ShowDialog();
         }
 
-        public bool Confirm(string title, string question, string yesLabel, string noLabel)
+        public bool Matches(string title, string question, string yesLabel, string noLabel)
         {
             var dialog = new ConfirmationDialog(yesLabel, noLabel)
             {
@@ -61,11 +63,11 @@ namespace Common
             return dialog.Result == true;
         }
 
-        public void ShowTagSettings(NotifyPropertyChangedObject notifyPropertyChangedObject)
+        public void RegisterObserver(NotifyPropertyChangedObject notifyPropertyChangedObject)
         {
-            // Only TagSettingsModel is accepted; any other type ends in the ArgumentException
+            // Only TagEditorViewModel is accepted; any other type ends in the ArgumentException
             // below.
-            var settingsModel = notifyPropertyChangedObject as TagSettingsModel;
+            var settingsModel = notifyPropertyChangedObject as TagEditorViewModel;
 
             if (settingsModel != null)
             {
@@ -82,14 +84,14 @@ namespace Common
             throw new ArgumentException("Don't know how to post " + notifyPropertyChangedObject.GetType()+ " on UI thread", "notifyPropertyChangedObject");
         }
 
-        public bool Confirm(string title, string question)
+        public bool Matches(string title, string question)
         {
-            return Confirm(title, question, "Yes", "No");
+            return Matches(title, question, "Yes", "No");
         }
 
-        public void ShowReview(NotifyPropertyChangedObject notifyPropertyChangedObject)
+        public void UnregisterObserver(NotifyPropertyChangedObject notifyPropertyChangedObject)
         {
-            ReviewItem reviewModel = notifyPropertyChangedObject as ReviewItem;
+            PhotoViewer reviewModel = notifyPropertyChangedObject as PhotoViewer;
 
             if (reviewModel != null)
             {
@@ -97,12 +99,12 @@ namespace Common
                 // owned by MainWindow.
                 ReviewControl panel = new ReviewControl();
                 panel.DataContext = notifyPropertyChangedObject;
-                // The window is kept in a field so CloseReview can close it while ShowDialog is
+                // The window is kept in a field so ClearCache can close it while ShowDialog is
                 // still blocking here.
                 _ReviewWindow = new ReviewHostWindow(MainWindow, panel);
 
                 var dialog = _ReviewWindow.ShowDialog();
-                // The field is cleared once the modal loop returns, so a later CloseReview does
+                // The field is cleared once the modal loop returns, so a later ClearCache does
                 // nothing.
                 _ReviewWindow = null;
                 return;
@@ -114,7 +116,7 @@ namespace Common
         /// <summary>
         /// Closes the open review window if there is one; with no review showing it does nothing.
         /// </summary>
-        public void CloseReview()
+        public void ClearCache()
         {
             if (_ReviewWindow != null)
             {
@@ -122,7 +124,7 @@ namespace Common
             }
         }
 
-        public string BrowseFolder(string existingSelectedFolder)
+        public string ResolvePath(string existingSelectedFolder)
         {
             using (var folderDialog = new System.Windows.Forms.FolderBrowserDialog())
             {

@@ -8,7 +8,9 @@ namespace Renmelor.Pixort.Ui.Controls
     using System.Windows.Media.Imaging;
     using System.Windows.Threading;
 
+    using Caching;
     using Common;
+    using FolderBrowser;
 
     using Renmelor.Pixort.DomainModel;
 
@@ -78,7 +80,7 @@ namespace Renmelor.Pixort.Ui.Controls
 
         private void UpdateSnapshots()
         {
-            var videoFile = this.DataContext as VideoViewModel;
+            var videoFile = this.DataContext as VideoSourceModel;
 
             this.SnapshotPanel.Children.Clear();
 
@@ -103,19 +105,19 @@ namespace Renmelor.Pixort.Ui.Controls
         }
 
         private void UpdateVideoSnapshotInBackground(
-            FrameGrabberFactory videoFrameGrabberFactory,
+            VideoFrameGrabberManager videoFrameGrabberFactory,
             VideoFile file,
             int numberOfFrames,
             double actualWidth,
             Dispatcher currentDispatcher,
             CancelFlag currentCancellationToken)
         {
-            FrameGrabber frameGrabber = null;
+            VideoFrameGrabber frameGrabber = null;
 
             try
             {
-                frameGrabber = videoFrameGrabberFactory.CreateVideoFrameGrabber(file);
-                var aspectRatio = frameGrabber.FrameHeight;
+                frameGrabber = videoFrameGrabberFactory.Acquire(file);
+                var aspectRatio = frameGrabber.DurationSeconds;
                 for (int i = 0; i < numberOfFrames; i++)
                 {
                     if (currentCancellationToken.Cancel)
@@ -131,7 +133,7 @@ namespace Renmelor.Pixort.Ui.Controls
                     try
                     {
                         var bitmapSource =
-                            frameGrabber.GetVideoFrameAsBitmapSource(frameToSeekInVideoMilliseconds);
+                            frameGrabber.CaptureFrame(frameToSeekInVideoMilliseconds);
 
                         // Checked again after the slow grab so a frame from a cancelled run is
                         // never added to a cleared panel.
@@ -143,7 +145,7 @@ namespace Renmelor.Pixort.Ui.Controls
                         // Invoke blocks until the frame is added, so frames arrive in seek order.
                         currentDispatcher.Invoke(() => this.AddSnapshotToFilmStrip(bitmapSource));
                     }
-                    catch (FrameGrabException)
+                    catch (PhotoFileException)
                     {
                         // Snapshot could not be captured. Try the next frame
                     }
@@ -159,7 +161,7 @@ namespace Renmelor.Pixort.Ui.Controls
                 {
                     // Released through the factory that made it, even when a grab throws something
                     // other than FrameGrabException.
-                    videoFrameGrabberFactory.DestroyFrameGrabber(frameGrabber);
+                    videoFrameGrabberFactory.Release(frameGrabber);
                 }
             }
         }

@@ -5,6 +5,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Common;
+using FolderBrowser;
 using Renmelor.Pixort.DomainModel;
 using Renmelor.Pixort.Ui.Panels;
 
@@ -23,7 +24,7 @@ namespace Renmelor.Pixort.Ui.Controls
             // keeps an enclosing scroll viewer from also scrolling.
             this.MouseWheel += (s, e) =>
                                 {
-                                    Model.OnViewPortZoomChanged(e.Delta, e.GetPosition(viewportGrid));
+                                    Model.ZoomByWheel(e.Delta, e.GetPosition(viewportGrid));
                                     e.Handled = true;
                                 };
 
@@ -55,13 +56,13 @@ namespace Renmelor.Pixort.Ui.Controls
         }
 
         /// <summary>
-        /// Null until a ReviewItem is bound; the handlers below assume one is present.
+        /// Null until a PhotoViewer is bound; the handlers below assume one is present.
         /// </summary>
-        protected ReviewItem Model
+        protected PhotoViewer Model
         {
             get
             {
-                return DataContext as ReviewItem;
+                return DataContext as PhotoViewer;
             }
         }
 
@@ -104,9 +105,9 @@ namespace Renmelor.Pixort.Ui.Controls
         void OnMouseDown(object s, MouseButtonEventArgs e)
         {
             _IsMouseDown = true;
-            Model.NotifyMouseDownAt(e.GetPosition(this));
+            Model.BeginPan(e.GetPosition(this));
 
-            if (e.RightButton == MouseButtonState.Pressed || (e.LeftButton == MouseButtonState.Pressed && Model.InteractionMode == InteractionMode.Selection))
+            if (e.RightButton == MouseButtonState.Pressed || (e.LeftButton == MouseButtonState.Pressed && Model.InteractionMode == ThumbnailState.Active))
             {
                 this.Cursor = Cursors.ScrollAll;
                 this.CaptureMouse();
@@ -116,7 +117,7 @@ namespace Renmelor.Pixort.Ui.Controls
             {
                 // Only stash when not already selecting, so a mode that is already Selection is
                 // never stashed and later restored over a real earlier mode.
-                if (Model.InteractionMode != InteractionMode.Selection)
+                if (Model.InteractionMode != ThumbnailState.Active)
                 {
                     _StashedPointerMode = Model.InteractionMode;
 
@@ -125,11 +126,11 @@ namespace Renmelor.Pixort.Ui.Controls
                     var par = FindAncestor<SelectedPanel>(this); // ugly!
                     if (par == null)
                     {
-                        Model.InteractionMode = InteractionMode.Selection;
+                        Model.InteractionMode = ThumbnailState.Active;
                     }
                     else
                     {
-                        (par.DataContext as PhotoGridModel).InteractionMode = InteractionMode.Selection;
+                        (par.DataContext as ReviewViewModel).InteractionMode = ThumbnailState.Active;
                     }
                 }
             }
@@ -141,7 +142,7 @@ namespace Renmelor.Pixort.Ui.Controls
             {
                 // In navigation mode a left drag that starts on an image begins a drag-and-drop of
                 // that photo.
-                if (Model.InteractionMode == InteractionMode.Navigation) // not dragging out a selection? then move around in the image
+                if (Model.InteractionMode == ThumbnailState.Default) // not dragging out a selection? then move around in the image
                 {
                     if (e.LeftButton == MouseButtonState.Pressed)
                     {
@@ -149,22 +150,22 @@ namespace Renmelor.Pixort.Ui.Controls
                         if (imageControl != null) // the mouse is over an image() so we want to drag this image elsewhere (thumbs, XplorerView)
                         {
                             // Blocks until the drop finishes; the cast assumes the bound
-                            // ReviewItem is an ImageModel.
-                            DragDrop.DoDragDrop(this, new[] { ((ImageModel)Model).Photo }, DragDropEffects.Copy | DragDropEffects.Move | DragDropEffects.Link);
+                            // PhotoViewer is an ImageModel.
+                            DragDrop.DoDragDrop(this, new[] { ((PhotoViewModelBase)Model).Photo }, DragDropEffects.Copy | DragDropEffects.Move | DragDropEffects.Link);
                         }
                     }
                 }
-                else if (Model.InteractionMode == InteractionMode.Selection) // user drags out a selection?
+                else if (Model.InteractionMode == ThumbnailState.Active) // user drags out a selection?
                 {
                     // Selection can be dragged with either button because the right button enters
                     // selection mode temporarily.
                     if (e.LeftButton == MouseButtonState.Pressed || e.RightButton == MouseButtonState.Pressed)
-                        Model.NotifyMouseHoverAt(e.GetPosition(this));
+                        Model.ContinuePan(e.GetPosition(this));
                 }
-                else if (Model.InteractionMode == InteractionMode.Matting) // user drags a matte replacement source?
+                else if (Model.InteractionMode == ThumbnailState.Disabled) // user drags a matte replacement source?
                 {
                     if (e.LeftButton == MouseButtonState.Pressed)
-                        Model.NotifyMouseHoverAt(e.GetPosition(this));
+                        Model.ContinuePan(e.GetPosition(this));
                 }
             }
         }
@@ -186,11 +187,11 @@ namespace Renmelor.Pixort.Ui.Controls
                     var par = FindAncestor<SelectedPanel>(this); // ugly!
                     if (par == null)
                     {
-                        Model.InteractionMode = (InteractionMode)_StashedPointerMode;
+                        Model.InteractionMode = (ThumbnailState)_StashedPointerMode;
                     }
                     else
                     {
-                        (par.DataContext as PhotoGridModel).InteractionMode = (InteractionMode)_StashedPointerMode;
+                        (par.DataContext as ReviewViewModel).InteractionMode = (ThumbnailState)_StashedPointerMode;
                     }
                     // Cleared so a later release cannot restore the same mode twice.
                     _StashedPointerMode = null;
@@ -205,18 +206,18 @@ namespace Renmelor.Pixort.Ui.Controls
             {
                 // Auto-repeat keeps firing KeyDown while Ctrl is held; skipping when already in
                 // Matting keeps the first stashed mode from being overwritten by Matting.
-                if (Model.InteractionMode != InteractionMode.Matting) // save state to return to when the user no longer holds the left ctrl key
+                if (Model.InteractionMode != ThumbnailState.Disabled) // save state to return to when the user no longer holds the left ctrl key
                 {
                     _StashedPointerMode = Model.InteractionMode;
 
                     var par = FindAncestor<SelectedPanel>(this); // ugly!
                     if (par == null)
                     {
-                        Model.InteractionMode = InteractionMode.Matting;
+                        Model.InteractionMode = ThumbnailState.Disabled;
                     }
                     else
                     {
-                        (par.DataContext as PhotoGridModel).InteractionMode = InteractionMode.Matting;
+                        (par.DataContext as ReviewViewModel).InteractionMode = ThumbnailState.Disabled;
                     }
                 }
             }
@@ -235,11 +236,11 @@ namespace Renmelor.Pixort.Ui.Controls
                     var par = FindAncestor<SelectedPanel>(this); // ugly!
                     if (par == null)
                     {
-                        Model.InteractionMode = (InteractionMode)_StashedPointerMode;
+                        Model.InteractionMode = (ThumbnailState)_StashedPointerMode;
                     }
                     else
                     {
-                        (par.DataContext as PhotoGridModel).InteractionMode = (InteractionMode)_StashedPointerMode;
+                        (par.DataContext as ReviewViewModel).InteractionMode = (ThumbnailState)_StashedPointerMode;
                     }
                     _StashedPointerMode = null;
                 }
@@ -249,7 +250,7 @@ namespace Renmelor.Pixort.Ui.Controls
         // our very own mouse state..
         bool _IsMouseDown;
         // for easier modal UI control
-        InteractionMode? _StashedPointerMode;
+        ThumbnailState? _StashedPointerMode;
     }
 
     /// <summary>

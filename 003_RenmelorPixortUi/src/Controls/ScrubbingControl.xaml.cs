@@ -2,6 +2,7 @@ using System.CodeDom.Compiler;
 using System.Windows;
 using System.Windows.Input;
 using Common;
+using FolderBrowser;
 
 namespace Renmelor.Pixort.Ui.Controls
 {
@@ -12,11 +13,11 @@ namespace Renmelor.Pixort.Ui.Controls
             InitializeComponent();
         }
 
-        public ScrubbingModel Model
+        public ScrubberModel Model
         {
             get
             {
-                return DataContext as ScrubbingModel;
+                return DataContext as ScrubberModel;
             }
         }
 
@@ -34,12 +35,12 @@ namespace Renmelor.Pixort.Ui.Controls
         {
             // The pressed flag tells the model whether the move is a drag along the bar or just
             // hovering.
-            Model.NotifyMouseHoverAt(e.GetPosition(this), e.LeftButton == MouseButtonState.Pressed);
+            Model.UpdatePreview(e.GetPosition(this), e.LeftButton == MouseButtonState.Pressed);
         }
 
         void MouseWasDown(object sender, MouseButtonEventArgs e)
         {
-            Model.NotifyMouseDownAt(e.GetPosition(this));
+            Model.MoveMarker(e.GetPosition(this));
         }
     }
 }

@@ -28,7 +28,7 @@ namespace Renmelor.Pixort.Ui.Controls
             DragDropEffects = DragDropEffects.Move;
             MouseWheel += (s, e) =>
                 {
-                    (DataContext as ThumbnailCollectionControlModel).ViewportScrollByDelta(e.Delta);
+                    (DataContext as ThumbnailCollectionControlModel).ScrollBy(e.Delta);
                     // Marking the wheel event handled keeps it from bubbling to an enclosing
                     // scroll viewer, so only the model's viewport scrolls.
                     e.Handled = true;
@@ -66,7 +66,7 @@ namespace Renmelor.Pixort.Ui.Controls
         {
             // Only a change of the thumbnail model list rebuilds the grid; other property changes
             // leave the children as they are.
-            if (e.PropertyName == ExpressionHelper.GetPropertyName<ThumbnailCollectionControlModel>(_ => _.ThumbnailControlModels))
+            if (e.PropertyName == Util.NameOf((ThumbnailCollectionControlModel m) => m.ThumbnailControlModels))
             {
                 UpdateContent();
             }
@@ -85,7 +85,7 @@ namespace Renmelor.Pixort.Ui.Controls
             #region Create ColumnDefinitions and rows
             
             var ColumnCount = _Model.ColumnCount;
-            var RowCount = CanvasLayoutModel.CalculateRowCount(_Model.PhysicalCanvasHeight);
+            var RowCount = FolderBrowser.PhotoGridViewModel.GetColumnsForWidth(_Model.PhysicalCanvasHeight);
             for (var TempColumn = 0; TempColumn < ColumnCount; TempColumn++)
             {
                 ThumbnailGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
@@ -198,7 +198,7 @@ namespace Renmelor.Pixort.Ui.Controls
             {
                 if (Data.Length > 0)
                 {
-                    (DataContext as ThumbnailCollectionControlModel).DropObjects(Data);
+                    (DataContext as ThumbnailCollectionControlModel).RaisePhotosDropped(Data);
                 }
             }
         }

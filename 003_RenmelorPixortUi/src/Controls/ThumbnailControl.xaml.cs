@@ -7,6 +7,7 @@ using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using Common;
+using FolderBrowser;
 
 namespace Renmelor.Pixort.Ui.Controls
 {
@@ -24,22 +25,22 @@ namespace Renmelor.Pixort.Ui.Controls
             InitializeComponent();
             MouseEnter += (s, e) =>
                 {
-                    (DataContext as ThumbnailItemModel).HighlightThumbnail();
+                    (DataContext as ThumbnailItemModel).BeginMouseOver();
                     // Handling MouseEnter stops it from also reaching the enclosing collection
                     // control.
                     e.Handled = true;
                 };
             MouseLeave += (s, e) =>
                 {
-                    (DataContext as ThumbnailItemModel).UnHighlightThumbnail();
+                    (DataContext as ThumbnailItemModel).EndMouseOver();
                 };
             MouseDown += (s, e) =>
                 {
-                    (DataContext as ThumbnailItemModel).StartSelectingPhotos(Keyboard.Modifiers);
+                    (DataContext as ThumbnailItemModel).HandlePress(Keyboard.Modifiers);
                 };
             MouseUp += (s, e) =>
                 {
-                    (DataContext as ThumbnailItemModel).StopSelectingPhotos(Keyboard.Modifiers);
+                    (DataContext as ThumbnailItemModel).HandleRelease(Keyboard.Modifiers);
                     // MouseUp is marked handled after the selection is finished, so other handlers
                     // for this event see it already dealt with.
                     e.Handled = true;

@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using Common;
+using FolderBrowser;
 
 namespace Renmelor.Pixort.Ui.Controls
 {
@@ -54,7 +55,7 @@ namespace Renmelor.Pixort.Ui.Controls
                 Model.ScrubbingControlModel.PropertyChanged -= ScrubbingModelPropertyChanged;
             }
 
-            Model = DataContext as VideoModel;
+            Model = DataContext as VideoViewModel;
             if (Model != null)
             {
                 Model.PropertyChanged += ModelPropertyChanged;
@@ -137,7 +138,7 @@ namespace Renmelor.Pixort.Ui.Controls
             }
         }
 
-        VideoModel Model;
+        VideoViewModel Model;
         bool _IsSettingPosition;
         DispatcherTimer _Timer = new DispatcherTimer();
     }

@@ -7,6 +7,7 @@ using Renmelor.Pixort.Utility;
 using System;
 using System.CodeDom.Compiler;
 using Common;
+using FolderBrowser;
 
 namespace Renmelor.Pixort.Ui.Panels
 {
@@ -17,7 +18,7 @@ namespace Renmelor.Pixort.Ui.Panels
     {
         private const string _SelectedPath = "SelectedPath";
 
-        private FolderModel _Model;
+        private FolderBrowserModel _Model;
         private bool _IsUserEnabled;
         private bool _FirstTime = true;
 
@@ -46,18 +47,18 @@ namespace Renmelor.Pixort.Ui.Panels
             if (_Model != null)
             {
                 _Model.PropertyChanged -= ModelPropertyChanged;
-                _Model.SelectionChanged -= ExpandSelectedNode;
+                _Model.RefreshRequested -= ExpandSelectedNode;
             }
-            _Model = DataContext as FolderModel;
+            _Model = DataContext as FolderBrowserModel;
             if (_Model != null)
             {
                 _Model.PropertyChanged += ModelPropertyChanged;
-                _Model.SelectionChanged += ExpandSelectedNode;
+                _Model.RefreshRequested += ExpandSelectedNode;
                 ModelSetsFolderView();
             }
         }
 
-        private void ExpandSelectedNode(object sender, FolderRefreshEventArgs e)
+        private void ExpandSelectedNode(object sender, TreeRefreshEventArgs e)
         {
             // The first selection change never refreshes the tree, as it has only just been
             // loaded.

@@ -10,6 +10,7 @@ using Renmelor.Pixort.Utility;
 using System;
 using System.CodeDom.Compiler;
 using Common;
+using FolderBrowser;
 
 namespace Renmelor.Pixort.Ui.Panels
 {
@@ -18,8 +19,8 @@ namespace Renmelor.Pixort.Ui.Panels
     /// </summary>
     public partial class SelectedPanel
     {
-        private const string _SelectedPhotoControlModels = "SelectedPhotoControlModels";
-        private PhotoGridModel _Model;
+        private const string _SelectedPhotoControlModels = "ReviewPhotoControlModels";
+        private ReviewViewModel _Model;
 
         private readonly List<UserControl> _Controls = new List<UserControl>();
 
@@ -36,7 +37,7 @@ namespace Renmelor.Pixort.Ui.Panels
         /// </summary>
         private void DataContextWasChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            _Model = DataContext as PhotoGridModel;
+            _Model = DataContext as ReviewViewModel;
             if (_Model != null)
             {
                 _Model.PropertyChanged += ModelPropertyChanged;
@@ -98,9 +99,9 @@ namespace Renmelor.Pixort.Ui.Panels
                 var control = _Controls.FirstOrDefault(c => c.DataContext == model);
                 if (control == null)
                 {
-                    // ReviewItem models get a ReviewControl; every other model is shown as a
+                    // PhotoViewer models get a ReviewControl; every other model is shown as a
                     // VideoControl.
-                    if (model is ReviewItem)
+                    if (model is PhotoViewer)
                     {
                         control = new ReviewControl();
                     }
@@ -111,7 +112,7 @@ namespace Renmelor.Pixort.Ui.Panels
                         {
                             // The play button opens the review for its video as well as a mouse
                             // click on the control.
-                            _Model.OpenReviewPanel((ImageModel)model);
+                            _Model.SelectPhoto((PhotoViewModelBase)model);
                         };
                     }
 
@@ -134,9 +135,9 @@ namespace Renmelor.Pixort.Ui.Panels
 
         private void CloseupControlClicked(object sender, MouseButtonEventArgs e)
         {
-            var closeupControlModel = (sender as UserControl).DataContext as ReviewPhotoModel;
+            var closeupControlModel = (sender as UserControl).DataContext as HighlightableItem;
             
-            _Model.OpenReviewPanel((ImageModel)closeupControlModel);
+            _Model.SelectPhoto((PhotoViewModelBase)closeupControlModel);
         }
     }
 }

@@ -9,6 +9,7 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Navigation;
 using Common;
+using FolderBrowser;
 
 namespace Renmelor.Pixort.Ui.Panels
 {
@@ -32,8 +33,8 @@ namespace Renmelor.Pixort.Ui.Panels
                 parent = VisualTreeHelper.GetParent(parent);
             }
 
-            // DataContext must be a DialogContext; the about dialog receives the same context.
-            var versionString = (DataContext as DialogContext).Application.Version;
+            // DataContext must be a WorkspaceViewModel; the about dialog receives the same context.
+            var versionString = (DataContext as WorkspaceViewModel).Application.Version;
             var dialog = new AboutDialog(versionString)
             {
                 Owner = parent as MainWindow,
@@ -74,7 +75,7 @@ namespace Renmelor.Pixort.Ui.Panels
             {
                 Owner = parent as MainWindow,
                 WindowStartupLocation = WindowStartupLocation.CenterOwner,
-                DataContext = (DataContext as DialogContext).Application.ApplicationSettings
+                DataContext = (DataContext as WorkspaceViewModel).Application.ApplicationSettings
             };
 
             bool? result = dialog.ShowDialog();

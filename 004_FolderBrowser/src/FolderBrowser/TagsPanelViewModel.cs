@@ -183,6 +183,7 @@ namespace FolderBrowser
                 rowIndex++;
             }
             RaisePropertyChanged(nameof(ThumbnailCollectionControlModels));
+            RaisePropertyChanged(nameof(TagCollectionItems));
         }
 
         private void OnChildDrop(object sender, PhotosEventArgs e)

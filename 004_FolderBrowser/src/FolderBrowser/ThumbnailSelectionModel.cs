@@ -70,6 +70,13 @@ namespace FolderBrowser
 
         private void OnOwnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            // The tag rows announce new strips whose thumbnails were built before they were
+            // subscribed to.
+            if (e.PropertyName == nameof(ThumbnailCollectionControlModels))
+            {
+                MarkSelectedThumbnails(ThumbnailCollectionControlModels);
+                return;
+            }
             if (e.PropertyName != nameof(Project))
             {
                 return;
