@@ -362,6 +362,8 @@ namespace Caching
             this.TagCommand = new RelayCommand(
                 this.ExecuteSetTag,
                 this.CanExecuteSetTag);
+
+            this.OpenExternalCommand = new RelayCommand(this.ExecuteOpenExternal);
         }
 
         /// <summary>
@@ -730,6 +732,16 @@ namespace Caching
         private bool CanExecuteRotateCw(object obj)
         {
             return this.FocusedPhoto != null;
+        }
+
+        private void ExecuteOpenExternal(object obj)
+        {
+            // The command parameter may be a Photo. Otherwise, the focused photo is opened.
+            Photo photo = obj as Photo ?? this.FocusedPhoto;
+            if (photo != null)
+            {
+                System.Diagnostics.Process.Start(this.ApplicationSettings.ExternalApplicationPath, "\"" + photo.Files.First().Path + "\"");
+            }
         }
 
         private void ExecuteSetTag(object obj)
