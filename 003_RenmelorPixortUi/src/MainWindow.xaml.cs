@@ -30,7 +30,7 @@ namespace Renmelor.Pixort.Ui
         private void RecentFolderClicked(object sender, RoutedEventArgs e)
         {
             var folder = (e.OriginalSource as MenuItem)?.Header as string;
-            if (folder != null)
+            if (folder != null && e.OriginalSource != sender)
             {
                 _workspace.FolderPanelModel.SelectedPath = folder;
             }

@@ -61,7 +61,11 @@ namespace Renmelor.Pixort.UiModel.Controls
             {
                 RaisePropertyChanged(Util.NameOf((ThumbnailCollectionControlModel m) => m.ScrollBarMaximum));
             }
-            else if (e.PropertyName == Util.NameOf((ThumbnailCollectionControlModel m) => m.PhotosInPhysicalCanvas))
+            // New photos or a new width announce ColumnCount, and a new height changes the rows in
+            // the canvas; either changes which photos the canvas holds.
+            if (e.PropertyName == Util.NameOf((ThumbnailCollectionControlModel m) => m.PhotosInPhysicalCanvas) ||
+                e.PropertyName == Util.NameOf((ThumbnailCollectionControlModel m) => m.ColumnCount) ||
+                e.PropertyName == Util.NameOf((ThumbnailCollectionControlModel m) => m.ViewportHeight))
             {
                 // When the photos in the canvas are changed, revalidate which photos need to be thumbnails
                 SetupThumbnails();
