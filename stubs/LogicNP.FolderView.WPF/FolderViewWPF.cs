@@ -35,16 +35,13 @@ namespace LogicNP.FolderViewControl
         public FolderViewNode SelectedNode
         {
             get { return SelectedItem as FolderViewNode; }
+            // The panel only clears the selection, by setting null.
             set
             {
                 var selected = SelectedItem as FolderViewNode;
                 if (selected != null && value == null)
                 {
                     selected.IsSelected = false;
-                }
-                else if (value != null)
-                {
-                    value.IsSelected = true;
                 }
             }
         }
