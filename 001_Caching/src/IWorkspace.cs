@@ -30,6 +30,12 @@ namespace Caching {
     IFolderScanner DialogService {
       get;
     }
+    ICommand PreviousCommand {
+      get;
+    }
+    ICommand NextCommand {
+      get;
+    }
     ICommand RotateCcwCommand {
       get;
     }

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using FolderBrowser;
 using Renmelor.Pixort.Ui.Controls;
 
@@ -27,12 +28,32 @@ namespace Renmelor.Pixort.Ui
             };
         }
 
+        /// <summary>
+        /// Left and Right step through the photos wherever the focus is, before the focused tree,
+        /// scroll viewer or button can take the keys.
+        /// </summary>
+        private void StepKeyDown(object sender, KeyEventArgs e)
+        {
+            var command = e.Key == Key.Left ? _workspace.Application.PreviousCommand
+                : e.Key == Key.Right ? _workspace.Application.NextCommand : null;
+            if (command != null)
+            {
+                if (command.CanExecute(null))
+                {
+                    command.Execute(null);
+                }
+                e.Handled = true;
+            }
+        }
+
         private void RecentFolderClicked(object sender, RoutedEventArgs e)
         {
             var folder = (e.OriginalSource as MenuItem)?.Header as string;
             if (folder != null && e.OriginalSource != sender)
             {
-                _workspace.FolderPanelModel.SelectedPath = folder;
+                // Opened the way a click in the folder tree opens it, so the tree already shows the
+                // folder when the workspace asks the tree to refresh.
+                FolderPanel.FolderView.SelectNode(folder, true);
             }
         }
     }

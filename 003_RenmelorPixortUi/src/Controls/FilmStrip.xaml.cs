@@ -90,13 +90,16 @@ namespace Renmelor.Pixort.Ui.Controls
             // can tell stale runs apart.
             this.cancellationToken = currentCancellationToken;
 
-            // The view model, count and width are read on this thread when the delegate runs, so a
-            // null DataContext throws there rather than here.
+            // The count and width are read here, on the control's thread, as a WPF element cannot
+            // be read from another. The view model is read when the delegate runs, so a null
+            // DataContext throws there rather than here.
+            var snapshotCount = this.SnapshotCount;
+            var actualWidth = this.ActualWidth;
             Action action = () => this.UpdateVideoSnapshotInBackground(
                 videoFile.VideoFrameGrabberFactory,
                 videoFile.VideoFile,
-                this.SnapshotCount,
-                this.ActualWidth,
+                snapshotCount,
+                actualWidth,
                 currentDispatcher,
                 currentCancellationToken);
 
