@@ -40,6 +40,8 @@ namespace Renmelor.Pixort.Ui.Controls
 
         private void DataContextWasChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            // The run for the old video stops before the panel is cleared for the new one.
+            this.CancelCurrentRun();
             this.UpdateSnapshots();
         }
 
@@ -120,7 +122,7 @@ namespace Renmelor.Pixort.Ui.Controls
             try
             {
                 frameGrabber = videoFrameGrabberFactory.Acquire(file);
-                var aspectRatio = frameGrabber.DurationSeconds;
+                var durationSeconds = frameGrabber.DurationSeconds;
                 for (int i = 0; i < numberOfFrames; i++)
                 {
                     if (currentCancellationToken.Cancel)
@@ -128,15 +130,16 @@ namespace Renmelor.Pixort.Ui.Controls
                         break;
                     }
 
-                    // FrameHeight is used as the multiplier here; with 7 frames over 500 pixels
-                    // the span is FrameHeight * 80 * 7 / 500.
-                    var singleFrameSpanWidth = ((aspectRatio * FrameWidth) * numberOfFrames) / actualWidth;
-                    var frameToSeekInVideoMilliseconds = ((double)i / (double)numberOfFrames) * singleFrameSpanWidth;
+                    // Each frame shows the moment under its left edge: with 7 frames over 500
+                    // pixels the span is duration * 80 * 7 / 500, so frame i seeks to i * 80 / 500
+                    // of the duration.
+                    var singleFrameSpanWidth = ((durationSeconds * FrameWidth) * numberOfFrames) / actualWidth;
+                    var frameToSeekInVideoSeconds = ((double)i / (double)numberOfFrames) * singleFrameSpanWidth;
 
                     try
                     {
                         var bitmapSource =
-                            frameGrabber.CaptureFrame(frameToSeekInVideoMilliseconds);
+                            frameGrabber.CaptureFrame(frameToSeekInVideoSeconds);
 
                         // Checked again after the slow grab so a frame from a cancelled run is
                         // never added to a cleared panel.

@@ -16,8 +16,8 @@ namespace Renmelor.Pixort.Ui.Controls
         static ThumbnailControl()
         {
             // Loads the shared placeholder image once for all thumbnails, from the
-            // Images/Temporary.bmp resource of the calling assembly.
-            ThumbnailItemModel.DummyImage = BitmapFrame.Create(new System.Uri(@"pack://application:,,,/" + System.Reflection.Assembly.GetCallingAssembly().GetName().Name + ";component/Images/Temporary.bmp", System.UriKind.Absolute));
+            // Images/Temporary.bmp resource of this assembly.
+            ThumbnailItemModel.DummyImage = BitmapFrame.Create(new System.Uri(@"pack://application:,,,/" + System.Reflection.Assembly.GetExecutingAssembly().GetName().Name + ";component/Images/Temporary.bmp", System.UriKind.Absolute));
         }
 
         public ThumbnailControl()

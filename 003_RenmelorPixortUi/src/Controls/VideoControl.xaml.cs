@@ -18,12 +18,11 @@ namespace Renmelor.Pixort.Ui.Controls
 
             this.DataContextChanged += ModelChanged;
 
-            // The timer is dropped on unload, so a second load of the same instance has no timer
-            // to start.
+            // The timer stops on unload and is kept, so a second load of the same instance can
+            // start it again.
             this.Unloaded += (s, e) =>
                             {
                                 _Timer.Stop();
-                                _Timer = null;
                             };
 
             _Timer.Tick += TimerTick;

@@ -36,7 +36,7 @@ namespace Renmelor.Pixort.Ui.Dialogs {
 			try {
 				DirectoryInfo info = Directory.CreateDirectory(userPath);
 				File.WriteAllText(file, details);
-			} catch (IOException) {
+			} catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) {
 				MessageBox.Show("Can't store crash report. File access denied.", "Alert");
 			}
 			ReportTextBox.Text = file;

@@ -37,19 +37,29 @@ namespace Renmelor.Pixort.Ui.Panels
         /// </summary>
         private void DataContextWasChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            // The old model is unhooked first, so it no longer redraws this panel.
+            if (_Model != null)
+            {
+                _Model.PropertyChanged -= ModelPropertyChanged;
+                SizeChanged -= PanelSizeChanged;
+            }
+
             _Model = DataContext as ReviewViewModel;
             if (_Model != null)
             {
                 _Model.PropertyChanged += ModelPropertyChanged;
-
-                // Every resize pushes the panel's actual size into the model so it can recompute
-                // the grid layout.
-                SizeChanged += (s, se) =>
-                {
-                    _Model.CanvasWidth = ActualWidth;
-                    _Model.CanvasHeight = ActualHeight;
-                };
+                SizeChanged += PanelSizeChanged;
             }
+        }
+
+        /// <summary>
+        /// Every resize pushes the panel's actual size into the model so it can recompute the grid
+        /// layout.
+        /// </summary>
+        private void PanelSizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            _Model.CanvasWidth = ActualWidth;
+            _Model.CanvasHeight = ActualHeight;
         }
 
 
