@@ -23,11 +23,11 @@ namespace FolderBrowser
             {
                 _isHighlighted = value;
                 OnPropertyChanged(nameof(IsHighlighted));
+                OnPropertyChanged(nameof(BoundingRectangleBrush));
             }
         }
         /// <summary>
-        /// Depends on IsHighlighted, but only IsHighlighted raises a change notification, so views
-        /// refresh this only by re-reading it.
+        /// Depends on IsHighlighted, so its change is announced along with IsHighlighted.
         /// </summary>
         public Brush BoundingRectangleBrush
         {

@@ -287,9 +287,11 @@ namespace FolderBrowser
         public bool SuspendScaling 
         { 
             get { return _SuspendScaling; }
-            // Changing this does not call Recompute, so the new value takes effect only with the
-            // next change to another property.
-            set { _SuspendScaling = value; }
+            set
+            {
+                _SuspendScaling = value;
+                this.Recompute();
+            }
         }
         
         /// <summary>
@@ -375,8 +377,9 @@ namespace FolderBrowser
             ImageViewMetrics fit = new ImageViewMetrics(ImageSize, ControlSize,
                                         ZoomFactor, PanFactor,
                                         Rotation, SuspendScaling);
-            return new Vector(-vectorFromPanToExtent.X / fit.Overflow.X,
-                              -vectorFromPanToExtent.Y / fit.Overflow.Y);
+            // A dimension with no overflow has nothing to pan, so its delta is 0.
+            return new Vector(fit.Overflow.X > 0 ? -vectorFromPanToExtent.X / fit.Overflow.X : 0,
+                              fit.Overflow.Y > 0 ? -vectorFromPanToExtent.Y / fit.Overflow.Y : 0);
         }
     }
 

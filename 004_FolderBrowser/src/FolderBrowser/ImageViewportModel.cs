@@ -124,9 +124,9 @@ namespace FolderBrowser
             double viewportFrameLeft;
             double viewportFrameTop;
 
-            // Landscape fills the control width and portrait fills the height; the viewport is the
-            // fitted side divided by the zoom, so 100 at zoom 4 gives 25.
-            if (imageRatio >= 1)
+            // An image wider than the control fills its width, a narrower one its height; the
+            // viewport is the fitted side divided by the zoom, so 100 at zoom 4 gives 25.
+            if (imageRatio >= ControlWidth/ControlHeight)
             {
                 ImageFrameWidth = 1*ControlWidth;
                 ImageFrameHeight = ImageFrameWidth/imageRatio;
@@ -134,7 +134,7 @@ namespace FolderBrowser
                 viewportFrameWidth = 1*ControlWidth/(zoomFactor);
                 viewportFrameHeight = viewportFrameWidth/cntrlRatio;
                 viewportFrameLeft = posRatioX*ControlWidth;
-                viewportFrameTop = posRatioY*ControlHeight/imageRatio;
+                viewportFrameTop = posRatioY*ControlWidth/imageRatio;
             }
             else
             {
@@ -143,7 +143,7 @@ namespace FolderBrowser
 
                 viewportFrameHeight = ControlHeight/(zoomFactor);
                 viewportFrameWidth = viewportFrameHeight*cntrlRatio;
-                viewportFrameLeft = posRatioX*ControlWidth*imageRatio;
+                viewportFrameLeft = posRatioX*ControlHeight*imageRatio;
                 viewportFrameTop = posRatioY*ControlHeight;
             }
 

@@ -322,10 +322,10 @@ namespace FolderBrowser
             var translateDiffX = newTranslateTargetX - curPosition.X;
             var translateDiffY = newTranslateTargetY - curPosition.Y;
 
-            // Overflow is the amount the scaled image exceeds the control. If it is zero on an
-            // axis, the division gives infinity or NaN.
-            var panIncX = translateDiffX / transformForNewZoomFactor.Overflow.X;
-            var panIncY = translateDiffY / transformForNewZoomFactor.Overflow.Y;
+            // Overflow is the amount the scaled image exceeds the control. An axis without overflow
+            // is centred, so its pan is 0.
+            var panIncX = transformForNewZoomFactor.Overflow.X > 0 ? translateDiffX / transformForNewZoomFactor.Overflow.X : 0;
+            var panIncY = transformForNewZoomFactor.Overflow.Y > 0 ? translateDiffY / transformForNewZoomFactor.Overflow.Y : 0;
             ImageZoomTransformer.PanFactor = new Point(panIncX, panIncY);
         }
 

@@ -233,6 +233,13 @@ namespace FolderBrowser
             ColumnCount = canvasLayoutProperties.ColumnCount;
             RowCount = canvasLayoutProperties.RowCount;
 
+            // The zoom handler is detached from the old viewers first; the loop below attaches it
+            // again to each viewer that is kept.
+            foreach (var oldViewer in ReviewPhotoControlModels.OfType<PhotoViewer>())
+            {
+                oldViewer.ImageZoomTransformer.PropertyChanged -= OnImageZoomTransformerPropertyChanged;
+            }
+
             // Recreate ReviewPhotoControlModels property
             var takenReviewPhotoControlModels = new List<HighlightableItem>();
             for (var i = 0; i < takenCount; ++i)
@@ -277,10 +284,7 @@ namespace FolderBrowser
                     // full resolution; with the defaults, 6 photos allow them and 7 or 8 turn them
                     // off for all.
                     imageControlModel.IsMetadataAndHistogramEnabled = takenCount <= MaxFullresCount;
-                    // The handler is attached each time the layout is rebuilt, and viewers found
-                    // again in the previous list keep the handlers from earlier rebuilds, so one
-                    // change can reach this handler several times; the flag makes the repeats
-                    // harmless.
+                    // Attached once per viewer, as the old viewers were detached above.
                     imageControlModel.ImageZoomTransformer.PropertyChanged += OnImageZoomTransformerPropertyChanged;
                 }
 

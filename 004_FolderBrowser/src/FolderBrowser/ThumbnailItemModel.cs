@@ -102,8 +102,9 @@ namespace FolderBrowser
                         // Here, a thumbnail model *should* be derived from a photo model, so we can retreive its bitmap source with the image loader.  
                         // The behavior of the retreive method (callback fired depends on if thumbnail was already available or not) dictates that a handler be set before
                         // calling, so we set the one below
-                        _imageLoader.LoadThumbnailAsync(Photo, OnSpecificThumbnailAvailable);
+                        // The pending marker is set first, as the callback may run at once and clear it.
                         _currentHandleIdentifier = Photo;
+                        _imageLoader.LoadThumbnailAsync(Photo, OnSpecificThumbnailAvailable);
                     }
                     if (_currentHandle == null)
                     {

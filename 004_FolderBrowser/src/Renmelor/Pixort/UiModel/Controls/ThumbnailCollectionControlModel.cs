@@ -120,8 +120,8 @@ namespace Renmelor.Pixort.UiModel.Controls
         {
             var newOffset = ViewportOffset - deltaYPosition;
             newOffset = Math.Max(0, newOffset);
-            // Applied after the zero floor, so when ScrollBarMaximum is negative the offset ends
-            // up negative, not zero.
+            // Applied after the zero floor; the ViewportOffset setter clamps again, so a negative
+            // ScrollBarMaximum still gives 0.
             newOffset = Math.Min(ScrollBarMaximum, newOffset);
             ViewportOffset = newOffset;
         }
