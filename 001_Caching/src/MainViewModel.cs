@@ -640,8 +640,8 @@ namespace Caching
             // Make the recently opened project appear first in the list
             this.RecentFolders.Insert(0, this.project.RootFolder);
 
-            // Trim the list to the 10 most recent folders and get rid of any duplicates
-            this.RecentFolders = this.RecentFolders.Take(10).Distinct().ToList();
+            // Get rid of any duplicates and trim the list to the 10 most recent folders
+            this.RecentFolders = this.RecentFolders.Distinct().Take(10).ToList();
         }
 
         private void ExecuteMove(object obj)

@@ -17,7 +17,8 @@ namespace Caching
     public class PhotoLoader : RecentPhotoCache
     {
         private readonly Dispatcher _uiDispatcher;
-        private bool _isRunning;
+        private volatile bool _isRunning;
+        private volatile Thread _worker;
         private ScanMode _loadSize;
 
         private readonly VideoFrameGrabberManager _frameGrabberManager = new VideoFrameGrabberManager();
@@ -44,11 +45,13 @@ namespace Caching
 
         public void Start2()
         {
-            // Guards against starting a second worker thread while one is already running.
+            // Guards against starting a second worker thread while one is already running; a worker
+            // still finishing its batch after Stop ends once it sees a newer one.
             if (!this.IsRunning)
             {
                 this.IsRunning = true;
-                new Thread(() => this.Run()).Start();
+                this._worker = new Thread(() => this.Run());
+                this._worker.Start();
             }
         }
 
@@ -60,7 +63,7 @@ namespace Caching
 
         private void Run()
         {
-            while (this.IsRunning)
+            while (this.IsRunning && this._worker == Thread.CurrentThread)
             {
                 List<Photo> photosToLoad = new List<Photo>();
                 int count = 0;

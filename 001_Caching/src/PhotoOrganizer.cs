@@ -13,7 +13,7 @@ namespace Caching {
         {
 // Checked before anything moves, so a project with any file outside the root folder changes
 // nothing on disk.
-var rootFolder = project.RootFolder; var result = new List<string>();if(project.Photos.Any(photo => photo.Files.Any(file => !file.Path.StartsWith(rootFolder)))) throw new ArgumentException(ResourceLookup.GetString(1538), rootFolder);
+var rootFolder = project.RootFolder; var result = new List<string>();if(project.Photos.Any(photo => photo.Files.Any(file => !file.Path.StartsWith(rootFolder.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar)))) throw new ArgumentException(ResourceLookup.GetString(1538), rootFolder);
                 foreach(var photo in project.Photos)
                 {
                     // Photos without a tag are skipped; a relative tag resolves under the root

@@ -28,7 +28,7 @@ namespace Caching {
             }
 
             BitmapFile bitmapFile = null;
-            // The order of BitmapFile.FileTypes sets the preference: the first type with a
+            // The order of BitmapFile.Formats sets the preference: the first type with a
             // matching file is used for the preview.
             foreach (var fileType in BitmapFile.Formats) {
                 bitmapFile = bitmapFiles.FirstOrDefault(candidate => candidate.Format == fileType);
@@ -125,9 +125,8 @@ namespace Caching {
                     process.StandardOutput.BaseStream.CopyTo(output);
                     process.WaitForExit();
 
-                    // GetBuffer returns the whole backing array, which can be longer than the
-                    // bytes written, with zero bytes after the data.
-                    var buffer = output.GetBuffer();
+                    // ToArray copies only the bytes written, not the spare end of the backing array.
+                    var buffer = output.ToArray();
 
                     if (process.ExitCode != 0) throw new PhotoFileException(ResourceLookup.GetString(444), path);
 
