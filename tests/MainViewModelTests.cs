@@ -16,7 +16,7 @@ namespace Pixort.Tests
             {
                 DefaultTags = new[] { new Tag("Family"), new Tag("Trips") }
             };
-            model.SetStatus(folder.Path, subfolders);
+            model.OpenProject(folder.Path, subfolders);
             return model;
         }
 
@@ -205,11 +205,11 @@ namespace Pixort.Tests
                 model.Project.Tags = model.Project.Tags.Concat(new[] { new Tag("Pets") { DestinationType = DestinationType.Absolute } }).ToList();
 
                 scanner.Answer = false;
-                model.Reload();
+                model.SaveDefaultTags();
                 Assert.Same(defaults, model.DefaultTags);
 
                 scanner.Answer = true;
-                model.Reload();
+                model.SaveDefaultTags();
                 Assert.Equal(new[] { "Family", "Trips", "Pets" }, model.DefaultTags.Select(t => t.Name));
                 Assert.Equal(DestinationType.Absolute, model.DefaultTags.Last().DestinationType);
                 Assert.DoesNotContain(model.DefaultTags, model.Project.Tags.Contains);

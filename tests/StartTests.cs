@@ -69,7 +69,7 @@ namespace Pixort.Tests
                 File.WriteAllText(program, "#!/bin/sh\necho \"$1\" > \"$0.out\"\n");
                 System.Diagnostics.Process.Start("chmod", "+x \"" + program + "\"").WaitForExit();
                 var model = new MainViewModel(new ApplicationSettings { ExternalApplicationPath = program }, new FileSystem(), new AnsweringScanner(), null);
-                model.SetStatus(folder.Path, false);
+                model.OpenProject(folder.Path, false);
                 model.FocusedPhoto = model.Project.Photos.Single();
 
                 model.OpenExternalCommand.Execute(null);

@@ -53,15 +53,15 @@ namespace Pixort.Tests
         public List<string> Results { get; } = new List<string>();
         public bool IsCancelled { get; set; }
 
-        public IScanOperation StartScan(string folder, string filter, bool recursive) { return this; }
+        public IScanOperation CreateExecuterDialog(string title, string description, bool canBeCancelled) { return this; }
         public void OnCompleted(Action callback) { callback(); }
-        public void RemoveFiles(IEnumerable<string> paths) { Results.AddRange(paths); }
-        public bool Matches(string path, string filter) { Questions++; return Answer; }
-        public bool Matches(string path, string filter, string otherPath, string otherFilter) { Questions++; return Answer; }
-        public void RegisterObserver(NotifyPropertyChangedObject observer) { }
-        public void UnregisterObserver(NotifyPropertyChangedObject observer) { }
-        public void ClearCache() { }
+        public void ShowExecutionResult(IEnumerable<string> lines) { Results.AddRange(lines); }
+        public bool Confirm(string title, string question) { Questions++; return Answer; }
+        public bool Confirm(string title, string question, string yesLabel, string noLabel) { Questions++; return Answer; }
+        public void ShowTagSettings(NotifyPropertyChangedObject settingsModel) { }
+        public void ShowReview(NotifyPropertyChangedObject reviewModel) { }
+        public void CloseReview() { }
         public string Folder { get; set; }
-        public string ResolvePath(string path) { return Folder; }
+        public string BrowseFolder(string existingSelectedFolder) { return Folder; }
     }
 }

@@ -3,14 +3,14 @@ namespace Caching {
     using System.Windows;
     using Renmelor.Pixort.Utility;
     /// <summary>
-    /// Scans folders for files matching a filter and lets observers follow the results.
+    /// Shows the program's dialogs: progress, results, questions, tag settings, review and folder choice.
     /// </summary>
-    public interface IFolderScanner { IScanOperation StartScan(string folder, string filter, bool recursive);
-        void RemoveFiles(IEnumerable<string> paths);
-        bool Matches(string path, string filter);
-        bool Matches(string path, string filter, string otherPath, string otherFilter);
-        void RegisterObserver(NotifyPropertyChangedObject observer);
-        void UnregisterObserver(NotifyPropertyChangedObject observer);
-        void ClearCache();
-        string ResolvePath(string path); }
+    public interface IFolderScanner { IScanOperation CreateExecuterDialog(string title, string description, bool canBeCancelled);
+        void ShowExecutionResult(IEnumerable<string> lines);
+        bool Confirm(string title, string question);
+        bool Confirm(string title, string question, string yesLabel, string noLabel);
+        void ShowTagSettings(NotifyPropertyChangedObject settingsModel);
+        void ShowReview(NotifyPropertyChangedObject reviewModel);
+        void CloseReview();
+        string BrowseFolder(string existingSelectedFolder); }
 }

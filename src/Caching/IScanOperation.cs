@@ -1,7 +1,7 @@
 namespace Caching {
     using System;
     /// <summary>
-    /// OnCompleted registers a callback to run when the scan finishes.
+    /// OnCompleted runs the work while the progress dialog shows and returns once it is done.
     /// </summary>
     public interface IScanOperation { bool IsCancelled { get; }
         void OnCompleted(Action callback); }

@@ -25,7 +25,7 @@ namespace Caching {
       get;
     }
     /// <summary>
-    /// The property is named DialogService but typed IFolderScanner; callers get a folder scanner.
+    /// Shows the program's dialogs.
     /// </summary>
     IFolderScanner DialogService {
       get;
@@ -47,8 +47,8 @@ namespace Caching {
     }
     ApplicationSettings ApplicationSettings { get; }
 
-    void SetStatus(string message, bool connectionStateChanged);
-    void Reload();
+    void OpenProject(string path, bool includeSubfolders);
+    void SaveDefaultTags();
     void Close();
   }
 }

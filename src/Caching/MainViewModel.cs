@@ -312,8 +312,8 @@ namespace Caching
         /// </summary>
         private void ExecuteResult(TransferMode transferMode, string processTypeString)
         {
-            IScanOperation operation = this.DialogService.StartScan(Strings.ProcessingViewModel_Title, processTypeString, false);
-            // Starts empty, so RemoveFiles is called only when the organizer returned at least one
+            IScanOperation operation = this.DialogService.CreateExecuterDialog(Strings.ProcessingViewModel_Title, processTypeString, false);
+            // Starts empty, so ShowExecutionResult is called only when the organizer returned at least one
             // file.
             IEnumerable<string> results = new string[] { };
             operation.OnCompleted(
@@ -325,7 +325,7 @@ namespace Caching
 
             if (results.Any())
             {
-                this.DialogService.RemoveFiles(results);
+                this.DialogService.ShowExecutionResult(results);
             }
 
             // Must run after the transfer. The rescan then reflects the files as they are now on
@@ -367,7 +367,7 @@ namespace Caching
         }
 
         /// <summary>
-        /// Deletes the saved project file so that SetStatus cannot reload it, then rebuilds the
+        /// Deletes the saved project file so that OpenProject cannot reload it, then rebuilds the
         /// project from the folder. Requires Project to be non-null.
         /// </summary>
         private void ResetProject()
@@ -379,7 +379,7 @@ namespace Caching
                 this.fileSystemService.DeleteFile(projectUri);
             }
 
-            this.SetStatus(this.project.RootFolder, false);
+            this.OpenProject(this.project.RootFolder, false);
         }
 
         private void SelectPreviousPhoto()
@@ -472,7 +472,7 @@ namespace Caching
         /// Loads the saved project file from the folder if one exists and the user confirms.
         /// Otherwise it builds a new project by scanning the folder for images.
         /// </summary>
-        public void SetStatus(string path, bool forceNew)
+        public void OpenProject(string path, bool includeSubfolders)
         {
             string settingsUri = Path.Combine(path, Settings.ProjectFileName);
             Project project = null;
@@ -480,7 +480,7 @@ namespace Caching
             {
                 try
                 {
-                    if (this.DialogService.Matches(
+                    if (this.DialogService.Confirm(
                         Strings.MainViewModel_OpenProject_SerialMessage_Title,
                         Strings.MainViewModel_OpenProject_SerialMessage_Message,
                         Strings.MainViewModel_OpenProject_SerialMessage_One,
@@ -494,7 +494,7 @@ namespace Caching
                 }
             }
 
-            // A successfully loaded project is used as is, and forceNew has no effect.
+            // A successfully loaded project is used as is, and includeSubfolders has no effect.
             if (project != null)
             {
                 this.Project = project;
@@ -502,13 +502,13 @@ namespace Caching
             }
 
             Project newProject = null;
-            string projectExitingMessage = forceNew ? Strings.MainViewModel_OpenProject_ReExtractMessage : Strings.MainViewModel_OpenProject_ProjectExtractMessage;
+            string progressMessage = includeSubfolders ? Strings.MainViewModel_OpenProject_ReExtractMessage : Strings.MainViewModel_OpenProject_ProjectExtractMessage;
 
-            IScanOperation operation = this.DialogService.StartScan(Strings.ProgressDialog_Title, projectExitingMessage, true);
+            IScanOperation operation = this.DialogService.CreateExecuterDialog(Strings.ProgressDialog_Title, progressMessage, true);
             operation.OnCompleted(
                 () =>
                     {
-                        IEnumerable<Photo> photos = PhotoBuilder.BuildPhotos(this.fileSystemService.ListFileNames(path, forceNew));
+                        IEnumerable<Photo> photos = PhotoBuilder.BuildPhotos(this.fileSystemService.ListFileNames(path, includeSubfolders));
                         newProject = new Project(path, photos);
                         // Each default tag is copied, so edits to the project's tags do not change
                         // DefaultTags.
@@ -533,9 +533,9 @@ namespace Caching
         /// After confirmation, copies the current project's tags into the defaults used for new
         /// projects. The copies are independent of the project. Requires Project to be non-null.
         /// </summary>
-        public void Reload()
+        public void SaveDefaultTags()
         {
-            if (this.DialogService.Matches(Strings.MainViewModel_SaveDefaultTags_Title, Strings.MainViewModel_SaveDefaultTags_SaveMessage))
+            if (this.DialogService.Confirm(Strings.MainViewModel_SaveDefaultTags_Title, Strings.MainViewModel_SaveDefaultTags_SaveMessage))
             {
                 this.DefaultTags = this.Project.Tags
                     .Select(tag => new Tag(tag.Name)
@@ -646,7 +646,7 @@ namespace Caching
 
         private void ExecuteMove(object obj)
         {
-            if (this.DialogService.Matches(Strings.MainViewModel_Execute_Title, Strings.MainViewModel_Execute_Message))
+            if (this.DialogService.Confirm(Strings.MainViewModel_Execute_Title, Strings.MainViewModel_Execute_Message))
             {
                 this.ExecuteResult(TransferMode.Move, Strings.ProcessType_Move);
             }
@@ -660,7 +660,7 @@ namespace Caching
 
         private void ExecuteCopy(object obj)
         {
-            if (this.DialogService.Matches(Strings.MainViewModel_Execute_Title, Strings.MainViewModel_ExecuteCopy_Message))
+            if (this.DialogService.Confirm(Strings.MainViewModel_Execute_Title, Strings.MainViewModel_ExecuteCopy_Message))
             {
                 this.ExecuteResult(TransferMode.Copy, Strings.ProcessType_Copy);
             }

@@ -18,7 +18,7 @@ namespace Common
 
         public MainWindow MainWindow { get; set; }
 
-        public IScanOperation StartScan(string title, string description, bool canBeCancelled)
+        public IScanOperation CreateExecuterDialog(string title, string description, bool canBeCancelled)
         {
             // Every dialog created here is owned by and centred on MainWindow, so it has to be
             // assigned before the first dialog is requested.
@@ -36,7 +36,7 @@ namespace Common
             };
         }
 
-        public void RemoveFiles(IEnumerable<string> lines)
+        public void ShowExecutionResult(IEnumerable<string> lines)
         {
             var dialog = new ExecutionResultDialog
             {
@@ -47,7 +47,7 @@ namespace Common
             dialog.ShowDialog();
         }
 
-        public bool Matches(string title, string question, string yesLabel, string noLabel)
+        public bool Confirm(string title, string question, string yesLabel, string noLabel)
         {
             var dialog = new ConfirmationDialog(yesLabel, noLabel)
             {
@@ -63,7 +63,7 @@ namespace Common
             return dialog.Result == true;
         }
 
-        public void RegisterObserver(NotifyPropertyChangedObject notifyPropertyChangedObject)
+        public void ShowTagSettings(NotifyPropertyChangedObject notifyPropertyChangedObject)
         {
             // Only TagEditorViewModel is accepted; any other type ends in the ArgumentException
             // below.
@@ -84,12 +84,12 @@ namespace Common
             throw new ArgumentException("Don't know how to post " + notifyPropertyChangedObject.GetType()+ " on UI thread", "notifyPropertyChangedObject");
         }
 
-        public bool Matches(string title, string question)
+        public bool Confirm(string title, string question)
         {
-            return Matches(title, question, "Yes", "No");
+            return Confirm(title, question, "Yes", "No");
         }
 
-        public void UnregisterObserver(NotifyPropertyChangedObject notifyPropertyChangedObject)
+        public void ShowReview(NotifyPropertyChangedObject notifyPropertyChangedObject)
         {
             PhotoViewer reviewModel = notifyPropertyChangedObject as PhotoViewer;
 
@@ -99,12 +99,12 @@ namespace Common
                 // owned by MainWindow.
                 ReviewControl panel = new ReviewControl();
                 panel.DataContext = notifyPropertyChangedObject;
-                // The window is kept in a field so ClearCache can close it while ShowDialog is
+                // The window is kept in a field so CloseReview can close it while ShowDialog is
                 // still blocking here.
                 _ReviewWindow = new ReviewHostWindow(MainWindow, panel);
 
                 var dialog = _ReviewWindow.ShowDialog();
-                // The field is cleared once the modal loop returns, so a later ClearCache does
+                // The field is cleared once the modal loop returns, so a later CloseReview does
                 // nothing.
                 _ReviewWindow = null;
                 return;
@@ -116,7 +116,7 @@ namespace Common
         /// <summary>
         /// Closes the open review window if there is one; with no review showing it does nothing.
         /// </summary>
-        public void ClearCache()
+        public void CloseReview()
         {
             if (_ReviewWindow != null)
             {
@@ -124,7 +124,7 @@ namespace Common
             }
         }
 
-        public string ResolvePath(string existingSelectedFolder)
+        public string BrowseFolder(string existingSelectedFolder)
         {
             using (var folderDialog = new System.Windows.Forms.FolderBrowserDialog())
             {

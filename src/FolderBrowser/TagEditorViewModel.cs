@@ -65,7 +65,7 @@ namespace FolderBrowser
         private void BrowseAbsolutePathAction()
         {
             var initial = _tag.DestinationAbsolutePath;
-            var result = _selectFolderDialog.ResolvePath(initial);
+            var result = _selectFolderDialog.BrowseFolder(initial);
             // A null result leaves the existing path untouched.
             if (result != null)
             {

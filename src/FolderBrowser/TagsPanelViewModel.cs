@@ -95,7 +95,7 @@ namespace FolderBrowser
         private void RemoveTag(Tag tag)
         {
             // Nothing is changed or saved unless the user answers yes.
-            var result = _userInteractionService.Matches("Remove?", $"Do you want to remove the tag {tag.Name}");
+            var result = _userInteractionService.Confirm("Remove?", $"Do you want to remove the tag {tag.Name}");
             if (!result)
             {
                 return;
@@ -171,7 +171,7 @@ namespace FolderBrowser
                 var editTagCommand = new RelayCommand(
                     _ =>
                     {
-                        _userInteractionService.RegisterObserver(new TagEditorViewModel(tag, _userInteractionService));
+                        _userInteractionService.ShowTagSettings(new TagEditorViewModel(tag, _userInteractionService));
                     }
                 );
                 var tagCollectionItem =

@@ -418,13 +418,13 @@ namespace FolderBrowser
                 panel.IsFullScreen = true;
                 panel.InteractionMode = SelectedPanelModel.InteractionMode;
 
-                Application.DialogService.UnregisterObserver(panel);
+                Application.DialogService.ShowReview(panel);
             }
         }
 
         void CloseFullscreen()
         {
-            Application.DialogService.ClearCache();
+            Application.DialogService.CloseReview();
         }
 
         void HandleApplicationPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -477,7 +477,7 @@ namespace FolderBrowser
                         Application.Close();
                         // Loads only the chosen folder itself. Subfolders are added through the
                         // scan command, which passes true.
-                        Application.SetStatus(rootFolder, false);
+                        Application.OpenProject(rootFolder, false);
                     }
                 }
 
@@ -496,7 +496,7 @@ namespace FolderBrowser
 
         void HandleFolderPanelScanSubfoldersButtonClick(object parameter)
         {
-            Application.SetStatus(FolderPanelModel.SelectedPath, true);
+            Application.OpenProject(FolderPanelModel.SelectedPath, true);
         }
         bool HandleFolderPanelScanSubfoldersButtonCanExecute(object parameter)
         {
@@ -507,7 +507,7 @@ namespace FolderBrowser
 
         void HandleSortedPanelSortButtonClick(object parameter)
         {
-            Application.Reload();
+            Application.SaveDefaultTags();
         }
 
         void HandleCollapseFolderPanelButtonClick(object parameter)

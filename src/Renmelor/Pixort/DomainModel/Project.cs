@@ -107,7 +107,7 @@ namespace Renmelor.Pixort.DomainModel
 
         /// <summary>
         /// Every change of tags ends here: the selection moves on past tagged photos, then the
-        /// project is written to its file in the root folder, the file SetStatus loads.
+        /// project is written to its file in the root folder, the file OpenProject loads.
         /// </summary>
         public void Save()
         {
