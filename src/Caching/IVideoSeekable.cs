@@ -2,8 +2,8 @@ namespace Caching {
     using System;
     using Renmelor.Pixort.DomainModel;
     /// <summary>
-    /// Seeks a photo's video to a position and raises PositionChanged for that photo.
+    /// Queues photos to load, newest request first, and raises PhotoLoaded once a photo is loaded.
     /// </summary>
-    public interface IVideoSeekable { event EventHandler<PhotoEventArgs> PositionChanged;
-        void SeekTo(Photo photo, long position); }
+    public interface IVideoSeekable { event EventHandler<PhotoEventArgs> PhotoLoaded;
+        void Enqueue(Photo photo, long timestamp); }
 }

@@ -4,7 +4,7 @@ using System;
 namespace Caching
 {
     /// <summary>
-    /// Carries a loaded photo and its image data to position-change listeners.
+    /// Carries a loaded photo and its image data to the listeners of PhotoLoaded.
     /// </summary>
     public class PhotoEventArgs : EventArgs
     {

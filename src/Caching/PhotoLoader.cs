@@ -43,7 +43,7 @@ namespace Caching
             private set { this._loadSize = value; }
         }
 
-        public void Start2()
+        public void Start()
         {
             // Guards against starting a second worker thread while one is already running; a worker
             // still finishing its batch after Stop ends once it sees a newer one.

@@ -30,7 +30,7 @@ namespace Caching
     /// <summary>
     /// Occurs when a photo has been received.
     /// </summary>
-    public event EventHandler<PhotoEventArgs> PositionChanged = delegate { };
+    public event EventHandler<PhotoEventArgs> PhotoLoaded = delegate { };
 
     /// <summary>
     /// Gets all photos, newest first.
@@ -56,7 +56,7 @@ namespace Caching
     /// </summary>
     /// <param name="newPhoto">The new photo.</param>
     /// <param name="timestamp">The timestamp.</param>
-    public void SeekTo(Photo newPhoto, long timestamp)
+    public void Enqueue(Photo newPhoto, long timestamp)
     {
       lock (this)
       {
@@ -124,7 +124,7 @@ namespace Caching
     protected void OnPhotoCached(Photo photo, ImageData imageData)
     {
       // The empty default handler keeps this call from failing when there are no subscribers.
-      this.PositionChanged.Invoke(this,
+      this.PhotoLoaded.Invoke(this,
           new PhotoEventArgs
           {
             Photo = photo,

@@ -23,7 +23,7 @@ namespace Caching
         {
             this._imageCache = new ImageCache(numberImagesCached);
             this._prefetchLoader = prefetchLoader;
-            this._prefetchLoader.PositionChanged += this.OnPrefetchLoaderImageLoaded;
+            this._prefetchLoader.PhotoLoaded += this.OnPrefetchLoaderImageLoaded;
         }
 
         public void Request(Photo photo, Action<Photo, ImageData> callback)
@@ -39,10 +39,10 @@ namespace Caching
             // own callback.
             this._requestedImagesNotLoadedYet.Add(new ThumbnailRequest { TargetPhoto = photo, Completed = callback });
 
-            // Milliseconds since DateTime.MinValue serve as a request timestamp for the seek.
+            // Milliseconds since DateTime.MinValue serve as the request timestamp in the queue.
             long milliseconds = (long)(DateTime.Now - DateTime.MinValue).TotalMilliseconds;
 
-            this._prefetchLoader.SeekTo(photo, milliseconds);
+            this._prefetchLoader.Enqueue(photo, milliseconds);
         }
 
         private void OnPrefetchLoaderImageLoaded(object sender, PhotoEventArgs ea)

@@ -20,7 +20,7 @@ namespace FolderBrowser
     /// </summary>
     public class PhotoViewer : HighlightableItem
     {
-        private readonly IThumbnailProvider _repository;
+        private readonly IThumbnailProvider _imageLoader;
         private readonly Project _project;
         private ImageData _image;
         private ImageData _temporaryImage;
@@ -36,9 +36,9 @@ namespace FolderBrowser
         private bool _isFullscreenEnabled = true;
         private ThumbnailState _interactionMode;
 
-        public PhotoViewer(IThumbnailProvider repository, Project project)
+        public PhotoViewer(IThumbnailProvider imageLoader, Project project)
         {
-            _repository = repository;
+            _imageLoader = imageLoader;
             _project = project;
 
             ImageZoomTransformer = new ZoomPanViewModel();
@@ -65,7 +65,7 @@ namespace FolderBrowser
                         if (_temporaryImage == null && (object)_nextPhoto != Photo)
                         {
                             _nextPhoto = Photo;
-                            _repository.LoadThumbnailAsync(Photo, SetNextPhoto);
+                            _imageLoader.LoadThumbnailAsync(Photo, SetNextPhoto);
                         }
 
                         // The full-res request is made even while the proxy is pending, so both
@@ -73,7 +73,7 @@ namespace FolderBrowser
                         if ((object)_nextFullResPhoto != Photo && IsFullResEnabled)
                         {
                             _nextFullResPhoto = Photo;
-                            _repository.LoadPreviewAsync(Photo, SetNextFullResPhoto);
+                            _imageLoader.LoadPreviewAsync(Photo, SetNextFullResPhoto);
                         }
                     }
 
@@ -286,7 +286,7 @@ namespace FolderBrowser
             {
                 // The result is thrown away. The request only warms the loader for the photo after
                 // this one, and is skipped when this photo is last or not in the unsorted list.
-                _repository.LoadPreviewAsync(photos[photoIndex + 1], (p, i) => { });
+                _imageLoader.LoadPreviewAsync(photos[photoIndex + 1], (p, i) => { });
             }
         }
 

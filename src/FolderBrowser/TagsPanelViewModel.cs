@@ -17,7 +17,7 @@ namespace FolderBrowser
     /// </summary>
     public class TagsPanelViewModel : ThumbnailSelectionModel
     {
-        private readonly IThumbnailProvider _sourceFileFilter;
+        private readonly IThumbnailProvider _imageLoader;
         private readonly IFolderScanner _userInteractionService;
         private double _thumbnailCollectionControlWidth;
         private double _tagCaptionWidth;
@@ -25,9 +25,9 @@ namespace FolderBrowser
         private ICommand _saveDefaultTagsCommand;
         private List<TagCollectionItem> _tagCollectionItems = new List<TagCollectionItem>();
 
-        public TagsPanelViewModel(IThumbnailProvider sourceFileFilter, ICommand saveDefaultTagsCommand, IFolderScanner userInteractionService)
+        public TagsPanelViewModel(IThumbnailProvider imageLoader, ICommand saveDefaultTagsCommand, IFolderScanner userInteractionService)
         {
-            _sourceFileFilter = sourceFileFilter;
+            _imageLoader = imageLoader;
             _userInteractionService = userInteractionService;
             SaveDefaultTagsCommand = saveDefaultTagsCommand;
             AddTagCommand = new RelayCommand(_ => AddTag());
@@ -147,8 +147,8 @@ namespace FolderBrowser
             // cannot assign a tag after a rebuild. Only PhotosDropped is detached here.
             foreach (var tagCollectionItem in _tagCollectionItems)
             {
-                var comboBoxSource = tagCollectionItem.ThumbnailCollectionControlModels.First();
-                comboBoxSource.PhotosDropped -= OnChildDrop;
+                var thumbnailCollectionControlModel = tagCollectionItem.ThumbnailCollectionControlModels.First();
+                thumbnailCollectionControlModel.PhotosDropped -= OnChildDrop;
             }
 
             _tagCollectionItems = new List<TagCollectionItem>();
@@ -157,7 +157,7 @@ namespace FolderBrowser
             int rowIndex = 1;
             foreach (var tag in Project.Tags)
             {
-                var thumbnailCollectionControlModel = new ThumbnailCollectionControlModel(_sourceFileFilter)
+                var thumbnailCollectionControlModel = new ThumbnailCollectionControlModel(_imageLoader)
                 {
                     Photos = Project.Photos.Where(p => p.Tag == tag)
                 };
@@ -188,10 +188,10 @@ namespace FolderBrowser
 
         private void OnChildDrop(object sender, PhotosEventArgs e)
         {
-            var comboBoxSource = (ThumbnailCollectionControlModel)sender;
+            var thumbnailCollectionControlModel = (ThumbnailCollectionControlModel)sender;
             // Finds the row by the identity of the strip that raised the drop; First throws if the
             // sender belongs to no current row.
-            var tagCollectionItem = TagCollectionItems.First(x => x.ThumbnailCollectionControlModels.First() == comboBoxSource);
+            var tagCollectionItem = TagCollectionItems.First(x => x.ThumbnailCollectionControlModels.First() == thumbnailCollectionControlModel);
             AssignTagToPhotos(tagCollectionItem.Tag, e.Photos);
         }
     }

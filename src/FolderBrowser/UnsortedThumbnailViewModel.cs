@@ -15,9 +15,9 @@ namespace FolderBrowser
     /// </summary>
     public class UnsortedThumbnailViewModel : ThumbnailSelectionModel
     {
-        public UnsortedThumbnailViewModel(IThumbnailProvider sourceFileFilter)
+        public UnsortedThumbnailViewModel(IThumbnailProvider imageLoader)
         {
-            ThumbnailCollectionControlModel = new ThumbnailCollectionControlModel(sourceFileFilter);
+            ThumbnailCollectionControlModel = new ThumbnailCollectionControlModel(imageLoader);
             ThumbnailCollectionControlModel.PhotoClicked += OnPhotoClicked;
             ThumbnailCollectionControlModel.PhotosDropped += OnDrop;
             ThumbnailCollectionControlModel.PropertyChanged += HandleSelectionPropertyChanged;

@@ -337,7 +337,7 @@ namespace FolderBrowser
             }
         }
 
-        readonly ThumbnailProvider photoViewManager;
+        readonly ThumbnailProvider imageLoader;
 
         public WorkspaceViewModel(IWorkspace application)
         {
@@ -353,21 +353,21 @@ namespace FolderBrowser
             // Both queues are started before the coordinator and panel models that use them are
             // created.
             ThumbnailPhotoLoadQueue = new PhotoLoader(ScanMode.Quick);
-            ThumbnailPhotoLoadQueue.Start2();
+            ThumbnailPhotoLoadQueue.Start();
 
             FullResPhotoLoadQueue = new PhotoLoader(ScanMode.Full);
-            FullResPhotoLoadQueue.Start2();
+            FullResPhotoLoadQueue.Start();
 
-            photoViewManager = new ThumbnailProvider(ThumbnailPhotoLoadQueue, FullResPhotoLoadQueue);
-            SelectedPanelModel = new ReviewViewModel(Application, photoViewManager);
-            UnsortedPanelModel = new UnsortedThumbnailViewModel(photoViewManager);
+            imageLoader = new ThumbnailProvider(ThumbnailPhotoLoadQueue, FullResPhotoLoadQueue);
+            SelectedPanelModel = new ReviewViewModel(Application, imageLoader);
+            UnsortedPanelModel = new UnsortedThumbnailViewModel(imageLoader);
 
             SortedPanelModel = new TagsPanelViewModel(
-                photoViewManager,
+                imageLoader,
                 new RelayCommand(HandleSortedPanelSortButtonClick),
                 Application.DialogService);
 
-            DeskPanelModel = new DeskViewModel(photoViewManager);
+            DeskPanelModel = new DeskViewModel(imageLoader);
 
             // Must run before the next line. Otherwise FullscreenCommand is still null when handed
             // to the review panel.
@@ -410,7 +410,7 @@ namespace FolderBrowser
 
             if (photo != null)
             {
-                var panel = new PhotoViewer(photoViewManager, Application.Project);
+                var panel = new PhotoViewer(imageLoader, Application.Project);
                 panel.Photo = photo;
                 panel.FullscreenCommand = CloseFullscreenCommand;
                 // The viewer's own fullscreen command is the close command, so toggling it inside
