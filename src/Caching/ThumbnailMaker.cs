@@ -64,7 +64,7 @@ namespace Caching {
 
                 if (mode == ScanMode.Quick) {
                     // Thumbnail mode decodes at 80 pixels wide; height follows the aspect ratio.
-                    image.DecodePixelWidth = 80;
+                    image.DecodePixelWidth = VideoFrameGrabber.ThumbnailWidth;
                 }
 
                 if (bitmapFile.Format == ImageFormats.Raw) {

@@ -49,12 +49,12 @@ namespace Caching {
                 renderBitmap.CopyPixels(pixelArray, renderBitmap.PixelWidth * 4, 0);
                 // 0xFF000000 is opaque black, meaning the player has not yet drawn any picture.
                 var allBlack = pixelArray.All(pixel => pixel == 4278190080);
-                var bad1 = previousPixels == null;
-                var bad2 = !bad1 && !pixelArray.SequenceEqual(previousPixels);
-                var bad3 = (DateTime.Now - startTime).TotalSeconds > 3;
+                var isFirstCapture = previousPixels == null;
+                var hasChanged = !isFirstCapture && !pixelArray.SequenceEqual(previousPixels);
+                var isTimedOut = (DateTime.Now - startTime).TotalSeconds > 3;
                 // The first render is accepted only if not all black; later renders only if they
                 // differ from the previous capture. After 3 seconds any render is taken.
-                if ((bad1 && !allBlack) || bad2 || bad3) previousPixels = pixelArray;
+                if ((isFirstCapture && !allBlack) || hasChanged || isTimedOut) previousPixels = pixelArray;
                 else
                 {
                     renderBitmap = null;

@@ -39,19 +39,19 @@ namespace FolderBrowser
 
                 // PhotosInPhysicalCanvas is raised only when the starting row changes, so
                 // scrolling inside one row does not rebuild the visible photo list.
-                var value2 = PhysicalCanvasStartingRow;
-                if (value2 != _physicalCanvasStartingRow)
+                var startingRow = PhysicalCanvasStartingRow;
+                if (startingRow != _physicalCanvasStartingRow)
                 {
                     RaisePropertyChanged(nameof(PhotosInPhysicalCanvas));
-                    _physicalCanvasStartingRow = value2;
+                    _physicalCanvasStartingRow = startingRow;
                 }
             }
         }
-        private double AdjustViewportOffset(double oldValue)
+        private double AdjustViewportOffset(double offset)
         {
             // Clamps into [0, TotalHeight - ViewportHeight]; the Max is applied last, so content
             // shorter than the viewport gives 0 rather than a negative offset.
-            double value = Math.Min(TotalHeight - ViewportHeight, oldValue);
+            double value = Math.Min(TotalHeight - ViewportHeight, offset);
             value = Math.Max(0, value);
             return value;
         }

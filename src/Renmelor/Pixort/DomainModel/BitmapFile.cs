@@ -35,14 +35,13 @@ namespace Renmelor.Pixort.DomainModel
             {
                 // Built fresh on every call; order decides which format wins if two share an
                 // extension.
-                var manufacturers = new[]
+                return new[]
                         {
                             ImageFormats.Jpeg,
                             ImageFormats.Raw,
                             ImageFormats.Tiff,
                             ImageFormats.Png
                         };
-                return manufacturers;
             }
         }
     }

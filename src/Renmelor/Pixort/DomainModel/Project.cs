@@ -75,20 +75,20 @@ namespace Renmelor.Pixort.DomainModel
             OnPropertyChanged("UnsortedPhotos");
             // Tagged photos leave the desk. The list is materialised first so the Except below
             // works on a fixed set.
-            var dt = DeskPhotos.Where(c => c.Tag != null).ToList();
-            DeskPhotos = DeskPhotos.Except(dt);
+            var taggedDeskPhotos = DeskPhotos.Where(c => c.Tag != null).ToList();
+            DeskPhotos = DeskPhotos.Except(taggedDeskPhotos);
 
             // Untagged photos stay selected. Selection only jumps when every selected photo is
             // tagged.
-            var seleted = SelectedPhotos.Where(c => c.Tag == null).ToList();
-            if (!seleted.Any())
+            var selected = SelectedPhotos.Where(c => c.Tag == null).ToList();
+            if (!selected.Any())
             {
-                var filters = SelectedPhotos.Where(c => c.Tag != null);
-                if (filters.Any())
+                var taggedSelected = SelectedPhotos.Where(c => c.Tag != null);
+                if (taggedSelected.Any())
                 {
-                    var fps = filters.Last();
-                    var pas = Photos.ToList();
-                    var findex = pas.IndexOf(fps);
+                    var lastTagged = taggedSelected.Last();
+                    var photos = Photos.ToList();
+                    var lastTaggedIndex = photos.IndexOf(lastTagged);
                     // When the desk is not empty, the next photo comes from the desk; otherwise it
                     // comes from the untagged photos.
                     var target = DeskPhotos.Any()? DeskPhotos : UnsortedPhotos;
@@ -96,13 +96,13 @@ namespace Renmelor.Pixort.DomainModel
                     // order, and otherwise the last candidate before it. Example: with photos A B
                     // C D, B selected and tagged, and A and D untagged, D is chosen; if D is also
                     // tagged, A is chosen.
-                    var mf = pas.Skip(findex + 1).FirstOrDefault(c => target.Contains(c)) ??
-                             pas.LastOrDefault(c => target.Contains(c));
-                    if (mf != null) seleted = new List<Photo> { mf};
+                    var next = photos.Skip(lastTaggedIndex + 1).FirstOrDefault(c => target.Contains(c)) ??
+                             photos.LastOrDefault(c => target.Contains(c));
+                    if (next != null) selected = new List<Photo> { next};
                 }
             }
             // If nothing qualifies, the selection becomes empty.
-            SelectedPhotos = seleted;
+            SelectedPhotos = selected;
         }
 
         /// <summary>

@@ -90,7 +90,7 @@ namespace Renmelor.Pixort.UiModel.Controls
                 Photo photo = p; // This is needed for .NET 4.5 compiler compatibility
                 // Each thumbnail is fixed at 80 by 80 here, overriding the item's own 10 by 10
                 // default.
-                var ttm = new ThumbnailItemModel(_imageLoader) { Photo = photo, Width = 80, Height = 80 };
+                var ttm = new ThumbnailItemModel(_imageLoader) { Photo = photo, Width = PhotoGridViewModel.PhotoControlSize, Height = PhotoGridViewModel.PhotoControlSize };
                 newThumbnailControlModels.Add(ttm);
                 ttm.PhotoClicked += ThumbnailControl_PhotoClicked;
             }
