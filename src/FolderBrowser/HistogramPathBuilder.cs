@@ -9,19 +9,18 @@ namespace FolderBrowser
     public static class HistogramPathBuilder
     {
         /// <summary>
-        /// Adds up every desiredLength neighbouring bins; 256 bins with desiredLength 3 give
+        /// Adds up every mergeFactor neighbouring bins; 256 bins with mergeFactor 3 give
         /// ceil(256/3) = 86 bins, the last holding only one.
         /// </summary>
-        public static IEnumerable<PathSegmentCollection> BuildSegmentCollections(this IList<int[]> counts, int desiredLength)
+        public static IEnumerable<PathSegmentCollection> BuildSegmentCollections(this IList<int[]> counts, int mergeFactor)
         {
             List<int[]> resampledHistogram = new List<int[]>();
-            foreach (var country in counts)
+            foreach (var channelCounts in counts)
             {
-                int[] l = country;
-                int[] mergedCounts = new int[(int)Math.Ceiling(((double)l.Length) / desiredLength)];
-                for (int i = 0; i < l.Length; i++)
+                int[] mergedCounts = new int[(int)Math.Ceiling(((double)channelCounts.Length) / mergeFactor)];
+                for (int i = 0; i < channelCounts.Length; i++)
                 {
-                    mergedCounts[(int)Math.Floor(((double)i) / desiredLength)] += l[i];
+                    mergedCounts[(int)Math.Floor(((double)i) / mergeFactor)] += channelCounts[i];
                 }
                 resampledHistogram.Add(mergedCounts);
             }
@@ -29,17 +28,17 @@ namespace FolderBrowser
             // left out of it, so that bin can go past 1 and is capped below.
             double maxValue = resampledHistogram.Max(x => x.Skip(1).Take(x.Count() - 1).Max());//skip 1 and take (count -1) to exclude 0 which has a lot of weight
 
-            foreach (var country in resampledHistogram)
+            foreach (var channelCounts in resampledHistogram)
             {
-                var l = country.ToList();
+                var values = channelCounts.ToList();
 
-                PathSegmentCollection obj = new PathSegmentCollection();
-                int n = l.Count;
+                PathSegmentCollection segments = new PathSegmentCollection();
+                int n = values.Count;
                 // When every counted bin is zero the collection stays empty and nothing is drawn.
                 if (maxValue > 0)
                 {
-                    double get(int c) => c / maxValue;
-                    double[] valueCollection = l.Select(get).ToArray();
+                    double normalize(int c) => c / maxValue;
+                    double[] valueCollection = values.Select(normalize).ToArray();
                     for (int i = 0; i < n; i++)
                     {
                         // X runs from 0 to 1 across the bins; Y is flipped so higher counts sit
@@ -47,10 +46,10 @@ namespace FolderBrowser
                         double x = ((double)i) / (n - 1);
                         double y = valueCollection[i];
                         if (y > 1) y = 1;
-                        obj.Add(new LineSegment { Point = new Point(x, (1 - y)) });
+                        segments.Add(new LineSegment { Point = new Point(x, (1 - y)) });
                     }
                 }
-                yield return obj;
+                yield return segments;
             }
         }
     }

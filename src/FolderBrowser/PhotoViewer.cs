@@ -33,7 +33,7 @@ namespace FolderBrowser
         private Visibility _metadataWidgetVisibility = Visibility.Visible;
         private Visibility _histogramWidgetVisibility = Visibility.Visible;
         private bool _isFullResEnabled = true;
-        private bool _isFullscreenEnabled = true;
+        private bool _isMetadataAndHistogramEnabled = true;
         private ThumbnailState _interactionMode;
 
         public PhotoViewer(IThumbnailProvider imageLoader, Project project)
@@ -62,7 +62,7 @@ namespace FolderBrowser
                     {
                         // The _nextPhoto check keeps repeated getter calls from requesting the
                         // same proxy twice while one is still pending.
-                        if (_temporaryImage == null && (object)_nextPhoto != Photo)
+                        if (_temporaryImage == null && _nextPhoto != Photo)
                         {
                             _nextPhoto = Photo;
                             _imageLoader.LoadThumbnailAsync(Photo, SetNextPhoto);
@@ -70,7 +70,7 @@ namespace FolderBrowser
 
                         // The full-res request is made even while the proxy is pending, so both
                         // loads run at once; _nextFullResPhoto stops duplicates.
-                        if ((object)_nextFullResPhoto != Photo && IsFullResEnabled)
+                        if (_nextFullResPhoto != Photo && IsFullResEnabled)
                         {
                             _nextFullResPhoto = Photo;
                             _imageLoader.LoadPreviewAsync(Photo, SetNextFullResPhoto);
@@ -152,11 +152,11 @@ namespace FolderBrowser
         {
             get
             {
-                return _isFullscreenEnabled;
+                return _isMetadataAndHistogramEnabled;
             }
             set
             {
-                _isFullscreenEnabled = value;
+                _isMetadataAndHistogramEnabled = value;
                 OnPropertyChanged("IsMetadataAndHistogramEnabled");
             }
         }

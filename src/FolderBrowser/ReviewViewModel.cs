@@ -13,7 +13,7 @@ namespace FolderBrowser
     {
         // Fields
 
-        private readonly IWorkspace _photoProcessor;
+        private readonly IWorkspace _application;
         private readonly IThumbnailProvider _imageLoader;
 
         private bool _isUpdatingZoomOrPan;
@@ -32,9 +32,9 @@ namespace FolderBrowser
         private double _canvasHeight;
         private bool _areHistogramWidgetsVisible = true;
         private Visibility _hiddenPhotoWarningVisibility = Visibility.Collapsed;
-        private readonly VideoFrameGrabberManager _controlFactory = new VideoFrameGrabberManager();
+        private readonly VideoFrameGrabberManager _frameGrabberManager = new VideoFrameGrabberManager();
 
-        public ReviewViewModel(IWorkspace photoProcessor, IThumbnailProvider imageLoader)
+        public ReviewViewModel(IWorkspace application, IThumbnailProvider imageLoader)
         {
             InteractionMode = ThumbnailState.Default;
             // A non-zero canvas size keeps the grid calculation from working with an empty area
@@ -42,8 +42,8 @@ namespace FolderBrowser
             CanvasWidth = CanvasHeight = 1;
 
             // Ctor confgn
-            _photoProcessor = photoProcessor;
-            ((INotifyPropertyChanged)_photoProcessor).PropertyChanged += OnPhotoProcessorPropertyChanged;
+            _application = application;
+            _application.PropertyChanged += OnApplicationPropertyChanged;
 
             // These limits are read only while the layout is rebuilt, so changing them later takes
             // effect on the next project change.
@@ -205,7 +205,7 @@ namespace FolderBrowser
             ToggleHistogramCommand = new RelayCommand(ToggleHistogramCommand_OnExecuted);
         }
 
-        private void OnPhotoProcessorPropertyChanged(object sender, PropertyChangedEventArgs eventArgs)
+        private void OnApplicationPropertyChanged(object sender, PropertyChangedEventArgs eventArgs)
         {
             if (eventArgs.PropertyName == nameof(IWorkspace.FocusedPhoto))
             {
@@ -253,20 +253,20 @@ namespace FolderBrowser
                 {
                     if (rvPhoto.MediaType == MediaKind.Image)
                     {
-                        reviewPhotoControlModel = new PhotoViewer(_imageLoader, _photoProcessor.Project)
+                        reviewPhotoControlModel = new PhotoViewer(_imageLoader, _application.Project)
                         {
                             Photo = rvPhoto,
                             ToggleMetadataCommand = ToggleMetadataCommand,
                             ToggleHistogramCommand = ToggleHistogramCommand,
                             FullscreenCommand = FullscreenCommand,
-                            RotateCcwCommand = _photoProcessor.RotateCcwCommand,
-                            RotateCwCommand = _photoProcessor.RotateCwCommand,
-                            OpenExternalCommand = _photoProcessor.OpenExternalCommand
+                            RotateCcwCommand = _application.RotateCcwCommand,
+                            RotateCwCommand = _application.RotateCwCommand,
+                            OpenExternalCommand = _application.OpenExternalCommand
                         };
                     }
                     else
                     {
-                        reviewPhotoControlModel = new VideoViewModel(_controlFactory)
+                        reviewPhotoControlModel = new VideoViewModel(_frameGrabberManager)
                         {
                             Photo = rvPhoto
                         };
@@ -344,7 +344,7 @@ namespace FolderBrowser
 
         private void UpdatePhotoHighlight()
         {
-            var focusedPhoto = _photoProcessor.FocusedPhoto;
+            var focusedPhoto = _application.FocusedPhoto;
             // Clears every viewer except the focused one, then highlights the focused one only
             // when it is among the shown photos; a focused photo beyond the limit leaves nothing
             // highlighted.
@@ -367,7 +367,7 @@ namespace FolderBrowser
         
         public void SelectPhoto(PhotoViewModelBase reviewPhotoControlModel)
         {
-            _photoProcessor.FocusedPhoto = reviewPhotoControlModel.Photo;
+            _application.FocusedPhoto = reviewPhotoControlModel.Photo;
         }
 
         protected override void OnProjectChanged()
@@ -385,9 +385,9 @@ namespace FolderBrowser
             SetLayoutProperties();
 
             // If the focused photo is not set or not contained into the photos, set the focus to the first photo
-            if (_photoProcessor.FocusedPhoto == null || !Project.SelectedPhotos.Contains(_photoProcessor.FocusedPhoto))
+            if (_application.FocusedPhoto == null || !Project.SelectedPhotos.Contains(_application.FocusedPhoto))
             {
-                _photoProcessor.FocusedPhoto = Project.SelectedPhotos.FirstOrDefault();
+                _application.FocusedPhoto = Project.SelectedPhotos.FirstOrDefault();
             }
 
             UpdatePhotoHighlight();

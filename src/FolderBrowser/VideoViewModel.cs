@@ -13,15 +13,15 @@ namespace FolderBrowser
     /// </summary>
     public class VideoViewModel : HighlightableItem
     {
-        private readonly VideoFrameGrabberManager _viewportFrameModel;
+        private readonly VideoFrameGrabberManager _frameGrabberManager;
         private bool _isPlaying;
         private VideoSourceModel _filmStripControlModel;
         private ICommand _playPauseCommand;
         private ScrubberModel _scrubbingControlModel;
 
-        public VideoViewModel(VideoFrameGrabberManager viewportFrameModel)
+        public VideoViewModel(VideoFrameGrabberManager frameGrabberManager)
         {
-            _viewportFrameModel = viewportFrameModel;
+            _frameGrabberManager = frameGrabberManager;
             ScrubbingControlModel = new ScrubberModel();
             CreateCommands();
         }
@@ -34,7 +34,7 @@ namespace FolderBrowser
         /// <summary>
         /// Takes the first video file and throws if the photo has none or Photo is null.
         /// </summary>
-        public string VideoFilePath => ((PhotoFile)Photo.Files.OfType<VideoFile>().First()).Path;
+        public string VideoFilePath => Photo.Files.OfType<VideoFile>().First().Path;
 
         public bool IsPlaying
         {
@@ -85,7 +85,7 @@ namespace FolderBrowser
         protected override void ClearLoadedImages()
         {
             var videoFile = Photo.Files.OfType<VideoFile>().Single();
-            FilmStripControlModel = new VideoSourceModel(videoFile, _viewportFrameModel);
+            FilmStripControlModel = new VideoSourceModel(videoFile, _frameGrabberManager);
         }
 
         private void OnCommandPlayPause(object o)
