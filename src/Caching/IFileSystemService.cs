@@ -8,6 +8,6 @@ namespace Caching {
         IEnumerable<string> ListFileNames(string folderPath, bool allFolders);
         void EnsureDirectory(string folderPath);
         bool DirectoryExists(string folderPath);
-        bool FileExists(string folderPath);
+        bool FileExists(string path);
         void DeleteFile(string path); }
 }

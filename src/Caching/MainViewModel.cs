@@ -474,9 +474,9 @@ namespace Caching
         /// </summary>
         public void OpenProject(string path, bool includeSubfolders)
         {
-            string settingsUri = Path.Combine(path, Settings.ProjectFileName);
+            string projectUri = Path.Combine(path, Settings.ProjectFileName);
             Project project = null;
-            if (File.Exists(settingsUri))
+            if (File.Exists(projectUri))
             {
                 try
                 {
@@ -486,7 +486,7 @@ namespace Caching
                         Strings.MainViewModel_OpenProject_SerialMessage_One,
                         Strings.MainViewModel_OpenProject_SerialMessage_Two))
                     {
-                        project = XmlObjectSerializer.LoadObject<Project>(settingsUri);
+                        project = XmlObjectSerializer.LoadObject<Project>(projectUri);
                     }
                 }
                 catch (PhotoFileIOException)

@@ -57,7 +57,7 @@ namespace Common
                 MessageText = { Text = question }
             };
 
-            var result = dialog.ShowDialog();
+            dialog.ShowDialog();
             // The answer is read from the dialog's own Result property, not from the ShowDialog
             // return value; anything other than true counts as "no".
             return dialog.Result == true;
@@ -103,7 +103,7 @@ namespace Common
                 // still blocking here.
                 _ReviewWindow = new ReviewHostWindow(MainWindow, panel);
 
-                var dialog = _ReviewWindow.ShowDialog();
+                _ReviewWindow.ShowDialog();
                 // The field is cleared once the modal loop returns, so a later CloseReview does
                 // nothing.
                 _ReviewWindow = null;

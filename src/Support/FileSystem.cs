@@ -92,10 +92,10 @@ namespace Support
         /// <param name="folderPath">The folder path, as a string.</param>
         /// <returns>TRUE - If the file exists.</returns>
         /// <returns>FALSE - If the file does not exist</returns>
-        public bool FileExists(string folderPath)
+        public bool FileExists(string path)
         {
             // Despite the parameter name this checks a file; a directory path returns false.
-            return File.Exists(folderPath);
+            return File.Exists(path);
         }
 
         /// <summary>

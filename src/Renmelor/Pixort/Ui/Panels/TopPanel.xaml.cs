@@ -42,7 +42,7 @@ namespace Renmelor.Pixort.Ui.Panels
                 DataContext = DataContext
             };
 
-            bool? result = dialog.ShowDialog();
+            dialog.ShowDialog();
         }
 
         void HelpClicked(object sender, RequestNavigateEventArgs e)
@@ -58,7 +58,7 @@ namespace Renmelor.Pixort.Ui.Panels
             }
             else
             {
-                MessageBoxResult result = MessageBox.Show("The Help file is missing from the installation", "Help File Missing", MessageBoxButton.OK,
+                MessageBox.Show("The Help file is missing from the installation", "Help File Missing", MessageBoxButton.OK,
                     MessageBoxImage.Hand);
             }
         }
@@ -78,7 +78,7 @@ namespace Renmelor.Pixort.Ui.Panels
                 DataContext = (DataContext as WorkspaceViewModel).Application.ApplicationSettings
             };
 
-            bool? result = dialog.ShowDialog();
+            dialog.ShowDialog();
         }
     }
 }
