@@ -11,7 +11,7 @@ namespace Caching {
 			var entries = new List<ExifTag>();
 			try {
 				using (var reader = new ExifReader(stream)) {
-					// Every tag defined in ExifTags is tried, and only the tags present in the
+					// Every tag code in StatusCode is tried, and only the tags present in the
 					// file are kept.
 					foreach (ushort tag in Enum.GetValues(typeof(StatusCode)).Cast<ushort>()) {
 						Object value;

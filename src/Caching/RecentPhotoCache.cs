@@ -25,7 +25,7 @@ namespace Caching
     /// <summary>
     /// The timestamp of the last added photo.
     /// </summary>
-    private long _lastTouchpointIn;
+    private long _lastTimestamp;
 
     /// <summary>
     /// Occurs when a photo has been received.
@@ -63,9 +63,9 @@ namespace Caching
         // Each time is compared with the last stored time, not the first of the burst. With times
         // 0, 30 and 70, the 30 becomes 0 and the 70 also becomes 0. A time earlier than the last
         // gives a negative difference and is also pulled forward.
-        if (timestamp - this._lastTouchpointIn < BUFFER_MILLIS)
+        if (timestamp - this._lastTimestamp < BUFFER_MILLIS)
         {
-          timestamp = this._lastTouchpointIn;
+          timestamp = this._lastTimestamp;
         }
 
         // Photos are matched with the != and == operators of Photo. A photo that is already in the
@@ -85,7 +85,7 @@ namespace Caching
           this._existingPhotos.First(c => c.Photo == newPhoto).Timestamp = timestamp;
         }
 
-        this._lastTouchpointIn = timestamp;
+        this._lastTimestamp = timestamp;
       }
     }
 

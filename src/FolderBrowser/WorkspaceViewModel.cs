@@ -364,7 +364,7 @@ namespace FolderBrowser
 
             SortedPanelModel = new TagsPanelViewModel(
                 imageLoader,
-                new RelayCommand(HandleSortedPanelSortButtonClick),
+                new RelayCommand(HandleSortedPanelSaveDefaultTagsButtonClick),
                 Application.DialogService);
 
             DeskPanelModel = new DeskViewModel(imageLoader);
@@ -505,7 +505,7 @@ namespace FolderBrowser
             return FolderPanelModel.SelectedPath != null;
         }
 
-        void HandleSortedPanelSortButtonClick(object parameter)
+        void HandleSortedPanelSaveDefaultTagsButtonClick(object parameter)
         {
             Application.SaveDefaultTags();
         }
