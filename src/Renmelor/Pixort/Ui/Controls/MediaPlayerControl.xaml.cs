@@ -19,54 +19,14 @@ namespace Renmelor.Pixort.Ui.Controls
             this.Player.Position = new TimeSpan();
             this.Player.MediaEnded += (s, e) =>
             {
-                this.onMediaEnded(this, new EventArgs());
+                this.MediaEnded(this, new EventArgs());
             };
-        }
-
-        public event EventHandler MediaEnded
-        {
-            // Lock-free add: retries until no other thread replaced the handler list between
-            // reading and writing it.
-            add
-            {
-                EventHandler previousHandlers;
-                EventHandler currentHandlers = this.onMediaEnded;
-
-                do
-                {
-                    previousHandlers = currentHandlers;
-                    var newHandlers = (EventHandler)Delegate.Combine(previousHandlers, value);
-                    currentHandlers = System.Threading.Interlocked.CompareExchange<EventHandler>(
-                        ref this.onMediaEnded,
-                        newHandlers,
-                        previousHandlers);
-                }
-                while (currentHandlers != previousHandlers);
-            }
-
-            // Same compare-and-retry loop as add, so concurrent removes are not lost.
-            remove
-            {
-                EventHandler previousHandlers;
-                EventHandler currentHandlers = this.onMediaEnded;
-
-                do
-                {
-                    previousHandlers = currentHandlers;
-                    var newHandlers = (EventHandler)Delegate.Remove(previousHandlers, value);
-                    currentHandlers = System.Threading.Interlocked.CompareExchange<EventHandler>(
-                        ref this.onMediaEnded,
-                        newHandlers,
-                        previousHandlers);
-                }
-                while (currentHandlers != previousHandlers);
-            }
         }
 
         /// <summary>
         /// Starts as an empty delegate so raising it never needs a null check.
         /// </summary>
-        private EventHandler onMediaEnded = delegate { };
+        public event EventHandler MediaEnded = delegate { };
 
         /// <summary>
         /// Only valid once media is open; NaturalDuration has no TimeSpan before that and reading
