@@ -169,7 +169,7 @@ namespace Renmelor.Pixort.Ui.Controls
                 // payload cleared and nothing happens.
                 if (e.LeftButton == MouseButtonState.Pressed)
                 {
-                    var FinalEffect = DragDrop.DoDragDrop(this, TempPhotoDragSourceMouseDownData, DragDropEffects.Copy | DragDropEffects.Move | DragDropEffects.Link);
+                    DragDrop.DoDragDrop(this, TempPhotoDragSourceMouseDownData, DragDropEffects.Copy | DragDropEffects.Move | DragDropEffects.Link);
                 }
             }
         }

@@ -34,7 +34,7 @@ namespace Renmelor.Pixort.Ui.Dialogs {
 			details += ex == null ? "Null" : ex.ToString();
 
 			try {
-				DirectoryInfo info = Directory.CreateDirectory(userPath);
+				Directory.CreateDirectory(userPath);
 				File.WriteAllText(file, details);
 			} catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) {
 				MessageBox.Show("Can't store crash report. File access denied.", "Alert");

@@ -28,7 +28,7 @@ namespace Renmelor.Pixort.Ui.Panels
 
             // The tree starts at My Computer with no node selected until the model supplies a
             // path.
-            var selected = FolderView.SelectNode("My Computer", false, false);
+            FolderView.SelectNode("My Computer", false, false);
             FolderView.SelectedNode = null;
 
             DataContextChanged += (s, e)=> DataContextWasChanged();
@@ -87,7 +87,7 @@ namespace Renmelor.Pixort.Ui.Panels
             // AfterSelect handler would write the same path back to the model.
             if (_Model.SelectedPath != selectedPath)
             {
-                bool wasSelected = FolderView.SelectNode(_Model.SelectedPath, true);
+                FolderView.SelectNode(_Model.SelectedPath, true);
             }
         }
 

@@ -140,7 +140,7 @@ namespace Renmelor.Pixort.Ui.Panels
 
             // Cached controls whose model is no longer in the list are dropped so they can be
             // released.
-            var removedCount = _Controls.RemoveAll(c => !models.Contains<object>(c.DataContext));
+            _Controls.RemoveAll(c => !models.Contains<object>(c.DataContext));
         }
 
         private void CloseupControlClicked(object sender, MouseButtonEventArgs e)
